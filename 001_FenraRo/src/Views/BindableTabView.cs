@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Xamarin.Forms;
+
+namespace FenraRo.Views
+{
+    public partial class BindableTabView : AnimatedTabbedPage
+    {
+        #region BindableGroups
+
+        /// <summary>
+        /// Registered under the name "BindableGroups", not the field name, so XAML bindings must
+        /// target BindableGroups.
+        /// </summary>
+        public static readonly BindableProperty SelectedCommandProperty = BindableProperty.Create(nameof(BindableGroups), typeof(IEnumerable<string>), typeof(BindableTabView), propertyChanged: OnBindableGroupsChanged);
+
+        /// <summary>
+        /// Listens to collection changes on an observable list so that adding or removing titles
+        /// rebuilds the tabs. It also rebuilds once right away for the newly assigned list.
+        /// </summary>
+        private static void OnBindableGroupsChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            if (newValue is INotifyCollectionChanged observable)
+                observable.CollectionChanged += (sender, e) => ReloadTabs(bindable);
+
+            if (oldValue is INotifyCollectionChanged oldObservable)
+                oldObservable.CollectionChanged -= (sender, e) => ReloadTabs(bindable);
+            
+            ReloadTabs(bindable);
+        }
+
+        private static void ReloadTabs(BindableObject bindable)
+        {
+            BindableTabView tabView = bindable as BindableTabView;
+            if (tabView.IsNullOrDefault())
+                return;
+
+            IEnumerable<string> newBindableGroups = tabView.BindableGroups;
+            // A null or empty list returns early and leaves the current tabs in place. It does not
+            // clear them.
+            if (newBindableGroups.IsNullOrDefault() || newBindableGroups.Count() <= 0)
+                return;
+
+            if (bindable is BindableTabView bindableTabView)
+            {
+                // Clearing first means every tab is rebuilt from the list in order, one
+                // ContentPage per title. A duplicate title gives a duplicate tab.
+                bindableTabView.Children.Clear();
+                foreach (var view in newBindableGroups)
+                    bindableTabView.Children.Add(new ContentPage() { Title = view });
+            }
+        }
+
+        public IEnumerable<string> BindableGroups
+        {
+            set
+            {
+                SetValue(SelectedCommandProperty, value);
+            }
+            get
+            {
+                return (IEnumerable<string>)GetValue(SelectedCommandProperty);
+            }
+        }
+        #endregion
+
+        public BindableTabView()
+        {
+            InitializeComponent();            
+        }
+        
+        #region Implements
+        
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Runs on every appearance, so colours set after construction take effect the next
+            // time the page shows. They go into Application.Current resources, not the page's own.
+            ConfigTabView(this);
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+        }
+        #endregion
+
+        #region TabBar Configs
+        public Color SelectedTabColor { get; set; } = Color.FromHex("001889");
+        public Color UnselectedTabColor { get; set; } = Color.FromHex("A6A6A6");
+        
+        private static void ConfigTabView(BindableTabView view)
+        {
+            if (view is BindableTabView mainTabView)
+            {
+                var resourceDictionaryBuilder = new ResourceDictionary();
+
+                if (mainTabView.SelectedTabColor != null)
+                    resourceDictionaryBuilder.Add(AnimatedTabbedPage.SelectedTabColor, mainTabView.SelectedTabColor);
+
+                if (mainTabView.UnselectedTabColor != null)
+                    resourceDictionaryBuilder.Add(AnimatedTabbedPage.UnselectedTabColor, mainTabView.UnselectedTabColor);
+                int index = Application.Current.Resources.MergedDictionaries.IndexOf(resourceDictionaryBuilder);
+                if (index <= 0)
+                {
+                    Application.Current.Resources.MergedDictionaries.Add(resourceDictionaryBuilder);
+                }
+                else
+                {
+                    Application.Current.Resources.MergedDictionaries.Remove(resourceDictionaryBuilder);
+                    Application.Current.Resources.MergedDictionaries.Insert(index, resourceDictionaryBuilder);
+                }
+            }
+        }
+        #endregion
+    }          
+}

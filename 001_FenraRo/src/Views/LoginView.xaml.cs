@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace FenraRo.Views
+{
+    public partial class LoginView : ContentPage
+    {
+        public LoginView()
+        {
+            // Loads LoginView.xaml; its bindings resolve against BindingContext, not this class.
+            InitializeComponent();
+        }
+    }
+}

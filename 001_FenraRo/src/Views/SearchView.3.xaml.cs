@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace FenraRo.Views
+{
+    public partial class SearchView : ContentPage
+    {
+        public SearchView()
+        {
+            // Builds the XAML tree; x:Name searchView references resolve only after this.
+            InitializeComponent();
+        }
+    }
+}
