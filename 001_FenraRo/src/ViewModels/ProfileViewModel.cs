@@ -5,7 +5,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using FenraRo.Models;
-using FenraRo.Models.Dashboard;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using Newtonsoft.Json;
@@ -13,7 +12,6 @@ using FenraRo.Services;
 using Plugin.Settings.Abstractions;
 using FenraRo.Services.Notification;
 using FenraRo.Helpers;
-using FenraRo.Models.Constants;
 
 
 namespace FenraRo.ViewModels

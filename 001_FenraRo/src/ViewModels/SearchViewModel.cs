@@ -17,7 +17,7 @@ namespace FenraRo.ViewModels
     /// Backs the search screen: ad counts for three fixed profiles plus all ads, the recent and
     /// saved search lists, and navigation to results.
     /// </summary>
-    public class SearchViewModel : ViewModelBase
+    public class SearchViewModel : ViewModelBase, Abstractions.ISearchViewModel
     {
         private readonly ISearchService searchService;
         private readonly IAuthenticationService authenticationService;

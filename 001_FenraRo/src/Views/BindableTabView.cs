@@ -102,7 +102,7 @@ namespace FenraRo.Views
 
                 if (mainTabView.UnselectedTabColor != null)
                     resourceDictionaryBuilder.Add(AnimatedTabbedPage.UnselectedTabColor, mainTabView.UnselectedTabColor);
-                int index = Application.Current.Resources.MergedDictionaries.IndexOf(resourceDictionaryBuilder);
+                int index = ((IList<ResourceDictionary>)Application.Current.Resources.MergedDictionaries).IndexOf(resourceDictionaryBuilder);
                 if (index <= 0)
                 {
                     Application.Current.Resources.MergedDictionaries.Add(resourceDictionaryBuilder);
@@ -110,7 +110,7 @@ namespace FenraRo.Views
                 else
                 {
                     Application.Current.Resources.MergedDictionaries.Remove(resourceDictionaryBuilder);
-                    Application.Current.Resources.MergedDictionaries.Insert(index, resourceDictionaryBuilder);
+                    ((IList<ResourceDictionary>)Application.Current.Resources.MergedDictionaries).Insert(index, resourceDictionaryBuilder);
                 }
             }
         }

@@ -1,11 +1,9 @@
 using Xamarin.Forms;
-using FenraRo.Models.Entities;
 using FenraRo.ViewModels.Base;
 using FenraRo.Views.Navigation;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using PanCardView;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace FenraRo.Views
 {
@@ -322,7 +320,7 @@ namespace FenraRo.Views
             var studiesLayout = new StackLayout();
             studiesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Ad.Studies");
             studiesLayout.SetBinding(VisualElement.IsVisibleProperty, "Ad.ShowStudies");
-            BindableLayout.SetItemTemplate(studiesLayout, new DataTemplate(LoadStudyTemplate));
+            BindableLayout.SetItemTemplate(studiesLayout, CreateCareerTemplate());
             requirementsContent.Children.Add(studiesLayout);
 
             var experienceLabel = new Label
@@ -337,7 +335,7 @@ namespace FenraRo.Views
             var experiencesLayout = new StackLayout();
             experiencesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Ad.Experiences");
             experiencesLayout.SetBinding(VisualElement.IsVisibleProperty, "Ad.ShowExperience");
-            BindableLayout.SetItemTemplate(experiencesLayout, new DataTemplate(LoadExperienceTemplate));
+            BindableLayout.SetItemTemplate(experiencesLayout, CreateOpportunitySummaryTemplate());
             requirementsContent.Children.Add(experiencesLayout);
 
             var languagesLabel = new Label
@@ -352,7 +350,7 @@ namespace FenraRo.Views
             var languagesLayout = new StackLayout();
             languagesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Ad.Languages");
             languagesLayout.SetBinding(VisualElement.IsVisibleProperty, "Ad.ShowLanguages");
-            BindableLayout.SetItemTemplate(languagesLayout, new DataTemplate(LoadLanguageTemplate));
+            BindableLayout.SetItemTemplate(languagesLayout, CreateLevelItemTemplate());
             requirementsContent.Children.Add(languagesLayout);
 
             var programsLabel = new Label
@@ -367,7 +365,7 @@ namespace FenraRo.Views
             var programsLayout = new StackLayout();
             programsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Ad.Programs");
             programsLayout.SetBinding(VisualElement.IsVisibleProperty, "Ad.ShowPrograms");
-            BindableLayout.SetItemTemplate(programsLayout, new DataTemplate(LoadProgramTemplate));
+            BindableLayout.SetItemTemplate(programsLayout, CreateItemTemplate());
             requirementsContent.Children.Add(programsLayout);
 
             requirementsLayout.Children.Add(requirementsContent);
@@ -393,7 +391,7 @@ namespace FenraRo.Views
             };
             relatedOffersView.SetBinding(CardsView.ItemsSourceProperty, "RelatedOffers");
             relatedOffersView.SetBinding(CardsView.SelectedItemProperty, "SelectedAd");
-            relatedOffersView.ItemTemplate = new DataTemplate(LoadRelatedOfferTemplate);
+            relatedOffersView.ItemTemplate = new DataTemplate(CreateOpportunityItemView);
             relatedLayout.Children.Add(relatedOffersView);
             relatedLayout.Children.Add(new StackLayout { HeightRequest = 100 });
             scrollContent.Children.Add(relatedLayout);

@@ -45,16 +45,5 @@ namespace FenraRo.Views
             label.SetBinding(Label.TextProperty, path);
             return label;
         }
-
-        private Style FindStyle(string key)
-        {
-            // Page resources are checked first so a style defined on this page overrides the
-            // application-wide one with the same key.
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return (Style)value;
-            // Indexing the application dictionary throws if the key is absent there too, and the
-            // cast throws if the entry is not a Style.
-            return (Style)Application.Current.Resources[key];
-        }
     }
 }

@@ -45,17 +45,5 @@ namespace FenraRo.Views
 
                 return stackLayout;
             });
-
-        /// <summary>
-        /// Looks in the page's own resources first, then in the application's, so a page-level
-        /// style overrides an app-wide one with the same key. Throws if neither holds the key, or
-        /// if the value found is not a Style.
-        /// </summary>
-        private Style FindStyle(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out object value))
-                return (Style)value;
-            return (Style)Application.Current.Resources[key];
-        }
     }
 }

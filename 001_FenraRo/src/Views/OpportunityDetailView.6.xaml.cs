@@ -7,11 +7,6 @@ namespace FenraRo.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OpportunityDetailView : ContentPage
     {
-        public OpportunityDetailView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one horizontal row per item: a small marker glyph, then the bound Name, then the
         /// bound Level. Each row gets new labels, so template instances share no views.
@@ -51,19 +46,6 @@ namespace FenraRo.Views
 
                 return itemLayout;
             });
-        }
-
-        /// <summary>
-        /// Looks in the page's resources first, so a page-level style overrides the
-        /// application-wide one with the same key. A missing key at application level throws
-        /// KeyNotFoundException, and a non-Style value fails the cast.
-        /// </summary>
-        private Style FindStyle(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return (Style)value;
-
-            return (Style)Application.Current.Resources[key];
         }
     }
 }

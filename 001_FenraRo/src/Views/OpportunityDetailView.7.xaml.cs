@@ -1,11 +1,7 @@
 using Acr.UserDialogs;
 using Autofac;
-using FenraRo.Constants;
-using FenraRo.Localization;
 using FenraRo.Models;
 using FenraRo.ViewModels.Base;
-using FenraRo.Views.Popups;
-using GestureRecognizers;
 using Plugin.Connectivity;
 using Plugin.Settings.Abstractions;
 using Xamarin.Forms;
@@ -13,30 +9,8 @@ using Xamarin.Forms.Xaml;
 
 namespace FenraRo.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OpportunityDetailView : ContentPage
     {
-        public OpportunityDetailView()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Page resources win over application resources with the same key; returns null when
-        /// neither has the key or the value is not a Style, which leaves the label with default
-        /// styling instead of throwing.
-        /// </summary>
-        private Style FindStyle(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out object localValue))
-                return localValue as Style;
-
-            if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out object appValue))
-                return appValue as Style;
-
-            return null;
-        }
-
         /// <summary>
         /// Builds one tappable card whose labels bind to fields of the item set as its binding
         /// context, so the view only shows data once that context is an opportunity.

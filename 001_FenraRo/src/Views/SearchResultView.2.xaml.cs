@@ -3,7 +3,6 @@ using FFImageLoading.Svg.Forms;
 using FenraRo.Controls;
 using FenraRo.Converters;
 using FenraRo.ViewModels.Base;
-using FenraRo.ViewModels.Search;
 using FenraRo.Views.Navigation;
 
 using System;
@@ -13,11 +12,6 @@ namespace FenraRo.Views
 {
     public partial class SearchResultView : ContentPage
     {
-        public SearchResultView()
-        {
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
             searchResultpage = this;

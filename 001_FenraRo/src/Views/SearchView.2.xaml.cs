@@ -9,11 +9,6 @@ namespace FenraRo.Views
 {
     public partial class SearchView : ContentPage
     {
-        public SearchView()
-        {
-            InitializeComponent();
-        }
-
         protected override void OnAppearing()
         {
             base.OnAppearing();
@@ -23,18 +18,6 @@ namespace FenraRo.Views
             // yields null and the next call throws.
             var searchViewModel = BindingContext as ISearchViewModel;
             searchViewModel.OnAppearing();
-        }
-
-        /// <summary>
-        /// Fires when the user presses return in the search box.
-        /// </summary>
-        void Entry_Completed(System.Object sender, System.EventArgs e)
-        {
-            Search();
-        }
-        
-        public void Search()
-        {
         }
 
         void InitializeComponent()

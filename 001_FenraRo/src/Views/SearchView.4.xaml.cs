@@ -6,11 +6,6 @@ namespace FenraRo.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SearchView : ContentPage
 	{
-		public SearchView ()
-		{
-			InitializeComponent ();
-		}
-
 		private View CreateLastSearchItem ()
 		{
 			var frame = new Frame

@@ -45,17 +45,17 @@ namespace FenraRo.Android.Services
                 Description = p0.Payload.Body,
                 Type = GetNotificationType(p0)
             };
-            // Only Ad, Subscription and App read extra keys. Other types are saved with only
+            // Only NewAdAvailable, SearchFilter and Campaign read extra keys. Other types are saved with only
             // title, description and type.
             switch (notification.Type)
             {
-                case NotificationType.Ad:
+                case NotificationType.NewAdAvailable:
                     var adId = p0.Payload.AdditionalData.GetString("AdId")?.ToString();
                     var companyName = p0.Payload.AdditionalData.GetString("CompanyName")?.ToString();
                     notification.AdId = adId;
                     notification.CompanyName = companyName;
                     break;
-                case NotificationType.Subscription:
+                case NotificationType.SearchFilter:
                     var dates = p0.Payload.AdditionalData.GetString("Dates")?.ToString();
                     var areas = p0.Payload.AdditionalData.GetString("Areas")?.ToString();
                     var availableJobs = p0.Payload.AdditionalData.GetString("AvailableJobs")?.ToString();
@@ -63,7 +63,7 @@ namespace FenraRo.Android.Services
                     notification.Dates = dates;
                     notification.AvailableJobs = availableJobs;
                     break;
-                case NotificationType.App:
+                case NotificationType.Campaign:
                     var url = p0.Payload.AdditionalData.GetString("Url")?.ToString();
                     notification.Url = url;
                     break;

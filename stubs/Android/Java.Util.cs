@@ -1,0 +1,41 @@
+// Stand-in for Java's java.util.Locale as Xamarin.Android binds it: the default locale is this machine's.
+using System.Globalization;
+
+namespace Java.Util
+{
+    public class Locale
+    {
+        readonly string language;
+        readonly string country;
+
+        Locale(string language, string country)
+        {
+            this.language = language;
+            this.country = country;
+        }
+
+        /// <summary>
+        /// The locale of this machine (its current culture, which .NET takes from LANG).
+        /// </summary>
+        public static Locale Default
+        {
+            get
+            {
+                var parts = CultureInfo.CurrentCulture.Name.Split('-');
+                var last = parts[parts.Length - 1];
+                // The country is the region part: two letters or three digits ("es-UY", "es-419").
+                var country = parts.Length > 1 && (last.Length == 2 || last.Length == 3 && char.IsDigit(last[0])) ? last : "";
+                return new Locale(parts[0], country);
+            }
+        }
+
+        /// <summary>
+        /// Language and country joined by an underscore, like "es_UY"; the language alone when
+        /// there is no country.
+        /// </summary>
+        public override string ToString()
+        {
+            return country.Length == 0 ? language : language + "_" + country;
+        }
+    }
+}
