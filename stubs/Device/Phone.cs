@@ -118,7 +118,7 @@ namespace FenraRo.DeviceStandIn
                         throw new InvalidOperationException("commands: show, tap TEXT, type FIELD TEXT, pick FIELD OPTION, select N, back, tab N, push JSON, open, yes, no, quit");
                 }
             }
-            catch (Exception e) when (!(e is OutOfMemoryException))
+            catch (Exception e)
             {
                 Console.Out.WriteLine("ERROR " + (e is ArgumentOutOfRangeException ? "no such number" : e.Message));
             }
@@ -383,9 +383,8 @@ namespace FenraRo.DeviceStandIn
             var (field, option) = Split(text);
             var picker = (Picker)Find(s => s.Element is Picker p && (Has(p.Title, field) || Has(s.Label, field)), field).Element;
             var index = picker.Items.IndexOf(option);
-            picker.SelectedIndex = index >= 0 ? index : picker.Items.ToList().FindIndex(o => Has(o, option));
-            if (picker.SelectedIndex < 0)
-                throw new InvalidOperationException("no option " + option);
+            index = index >= 0 ? index : picker.Items.ToList().FindIndex(o => Has(o, option));
+            picker.SelectedIndex = index >= 0 ? index : throw new InvalidOperationException("no option " + option);
         }
 
         /// <summary>What the user's tap on a list item does.</summary>

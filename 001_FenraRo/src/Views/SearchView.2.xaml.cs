@@ -263,7 +263,8 @@ namespace FenraRo.Views
         /// </summary>
         static object GetResource(string key)
         {
-            return Application.Current.Resources[key];
+            // The indexer misses keys of the merged style dictionaries; TryGetValue searches them.
+            return Application.Current.Resources.TryGetValue(key, out var value) ? value : throw new System.Collections.Generic.KeyNotFoundException(key);
         }
     }
 }
