@@ -7,11 +7,13 @@ namespace Java.Util
     {
         readonly string language;
         readonly string country;
+        readonly string script;
 
-        Locale(string language, string country)
+        Locale(string language, string country, string script)
         {
             this.language = language;
             this.country = country;
+            this.script = script;
         }
 
         /// <summary>
@@ -25,17 +27,20 @@ namespace Java.Util
                 var last = parts[parts.Length - 1];
                 // The country is the region part: two letters or three digits ("es-UY", "es-419").
                 var country = parts.Length > 1 && (last.Length == 2 || last.Length == 3 && char.IsDigit(last[0])) ? last : "";
-                return new Locale(parts[0], country);
+                // The script is a four-letter part after the language ("sr-Latn-RS").
+                var script = parts.Length > 1 && parts[1].Length == 4 ? parts[1] : "";
+                return new Locale(parts[0], country, script);
             }
         }
 
         /// <summary>
         /// Language and country joined by an underscore, like "es_UY"; the language alone when
-        /// there is no country.
+        /// there is no country; a script follows as Java writes it, "_#Latn" ("sr_RS_#Latn").
         /// </summary>
         public override string ToString()
         {
-            return country.Length == 0 ? language : language + "_" + country;
+            var text = country.Length == 0 && script.Length == 0 ? language : language + "_" + country;
+            return script.Length == 0 ? text : text + "_#" + script;
         }
     }
 }

@@ -27,12 +27,14 @@ namespace FenraRo.DeviceStandIn
 
         private readonly MessageLoop loop = new MessageLoop();
         private readonly ConditionalWeakTable<Element, object> withRenderer = new ConditionalWeakTable<Element, object>();
-        private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        /// <summary>The views made for the items of each items source; a new source gets new views, as a platform list's adapter rebinds.</summary>
+        private readonly ConditionalWeakTable<System.Collections.IEnumerable, Dictionary<object, View>> itemViews = new ConditionalWeakTable<System.Collections.IEnumerable, Dictionary<object, View>>();
         private TextWriter console;
         private TextWriter output;
         private StringWriter captured;
         private List<Shown> shown = new List<Shown>();
         private List<ListItem> items = new List<ListItem>();
+        private List<Page> onScreen = new List<Page>();
         private string lastLabel;
         private OSNotification lastPush;
 
@@ -101,6 +103,8 @@ namespace FenraRo.DeviceStandIn
                     case "pick": Pick(rest); break;
                     case "select": Select(items[int.Parse(rest) - 1]); break;
                     case "back": Back(); break;
+                    case "scroll": Scroll(); break;
+                    case "refresh": Refresh(); break;
                     case "push": Push(rest); break;
                     case "tab":
                         var tabs = Tabs(Root());
@@ -115,7 +119,7 @@ namespace FenraRo.DeviceStandIn
                             throw new InvalidOperationException("no confirm is waiting");
                         break;
                     default:
-                        throw new InvalidOperationException("commands: show, tap TEXT, type FIELD TEXT, pick FIELD OPTION, select N, back, tab N, push JSON, open, yes, no, quit");
+                        throw new InvalidOperationException("commands: show, tap TEXT, type FIELD TEXT, pick FIELD OPTION, select N, back, scroll, refresh, tab N, push JSON, open, yes, no, quit");
                 }
             }
             catch (Exception e)
@@ -127,21 +131,39 @@ namespace FenraRo.DeviceStandIn
 
         /// <summary>
         /// Pumps until the app is idle: nothing posted for 300 ms, or 3.5 s while an async handler
-        /// still runs (it may be awaiting a delay); at most 15 s.
+        /// still runs (it may be awaiting a delay); while a loading indicator turns, at most 15 s.
         /// </summary>
         private string Settle()
         {
             var start = Environment.TickCount64;
             while (Environment.TickCount64 - start < 15000)
             {
-                if (loop.RunOne(20))
+                if (loop.RunOne(20) || SendAppearing())
                     continue;
-                var busy = loop.Operations > 0 && UserDialogs.Instance.PendingConfirm == null;
-                if (loop.Quiet >= (busy ? 3500 : 300))
+                var spinning = loop.Quiet >= 300 && Screen().Contains("\n(loading...)\n");
+                var busy = (loop.Operations > 0 || spinning) && UserDialogs.Instance.PendingConfirm == null;
+                if (loop.Quiet >= (!busy ? 300 : spinning ? 15000 : 3500))
                     break;
             }
             var screen = Screen();
             return TakeOutput() + screen;
+        }
+
+        /// <summary>
+        /// What Android's page renderers do as pages attach and detach: the pages that left the
+        /// screen get Disappearing, the ones that came on it (a pushed page, a shown tab) Appearing.
+        /// </summary>
+        private bool SendAppearing()
+        {
+            var now = new List<Page>();
+            for (var page = Closed ? null : Root(); page != null; page = Inner(page))
+                now.Add(page);
+            now.AddRange(PopupNavigation.Instance.PopupStack.Skip(Math.Max(0, PopupNavigation.Instance.PopupStack.Count - 1)));
+            var appeared = now.Except(onScreen).ToList();
+            onScreen.Except(now).Reverse().ToList().ForEach(p => p.SendDisappearing());
+            onScreen = now;
+            appeared.ForEach(p => p.SendAppearing());
+            return appeared.Count > 0;
         }
 
         private string TakeOutput()
@@ -229,7 +251,7 @@ namespace FenraRo.DeviceStandIn
                     line = $"{{{entry.Placeholder}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}}}";
                     break;
                 case Picker picker:
-                    line = $"{{{picker.Title}: {picker.SelectedItem} ({string.Join(" / ", picker.Items)})}}";
+                    line = $"{{{picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : null)} ({string.Join(" / ", picker.Items)})}}";
                     break;
                 case WebView web:
                     line = "WEB " + (web.Source is UrlWebViewSource url ? url.Url : "(html)");
@@ -273,7 +295,8 @@ namespace FenraRo.DeviceStandIn
         {
             if (itemsView.ItemsSource == null)
                 return;
-            var views = itemViews.GetOrCreateValue(itemsView);
+            var views = itemViews.GetOrCreateValue(itemsView.ItemsSource);
+            ShowHeader((itemsView as StructuredItemsView)?.Header, itemsView, lines);
             int index = 0;
             foreach (var data in itemsView.ItemsSource)
             {
@@ -287,6 +310,16 @@ namespace FenraRo.DeviceStandIn
                 }
                 ShowItem(lines, new ListItem(itemsView, data, index++, view));
             }
+            ShowHeader((itemsView as StructuredItemsView)?.Footer, itemsView, lines);
+        }
+
+        /// <summary>A header or footer view shows above or below the items, in the list's context.</summary>
+        private void ShowHeader(object header, ItemsView itemsView, List<string> lines)
+        {
+            if (!(header is View view))
+                return;
+            view.Parent = view.Parent ?? itemsView;
+            Walk(view, lines, null);
         }
 
         /// <summary>A list item shows numbered, its content on one line.</summary>
@@ -330,12 +363,12 @@ namespace FenraRo.DeviceStandIn
         }
 
         /// <summary>
-        /// A tap reaches the matched span, or the nearest button or tap recognizer at or above the
-        /// element; inside a list item with none, the tap selects the item.
+        /// A tap reaches the matched span (a whole-text match first), or the nearest button or tap
+        /// recognizer at or above the element; inside a list item with none, the tap selects the item.
         /// </summary>
         private void Tap(string text)
         {
-            var target = Find(s => Has(s.Text, text), text);
+            var target = shown.FirstOrDefault(s => string.Equals(s.Text?.Trim('[', ']'), text, StringComparison.OrdinalIgnoreCase)) ?? Find(s => Has(s.Text, text), text);
             if (target.Element is Label label && label.FormattedText != null)
             {
                 var span = label.FormattedText.Spans.FirstOrDefault(s => Has(s.Text, text) && s.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
@@ -365,6 +398,21 @@ namespace FenraRo.DeviceStandIn
             if (target.Item == null)
                 throw new InvalidOperationException("nothing happens on tapping " + target.Text);
             Select(target.Item);
+        }
+
+        /// <summary>The user scrolls the list on screen to its end: a list that asks for more near its end is told.</summary>
+        private void Scroll()
+        {
+            var list = items.Select(i => i.List).OfType<ItemsView>().LastOrDefault() ?? throw new InvalidOperationException("no list on screen");
+            if (list.RemainingItemsThreshold >= 0)
+                list.SendRemainingItemsThresholdReached();
+        }
+
+        /// <summary>The user pulls the list on screen down: a list with pull-to-refresh refreshes.</summary>
+        private void Refresh()
+        {
+            var list = items.Select(i => i.List).OfType<ListView>().LastOrDefault(l => l.IsPullToRefreshEnabled) ?? throw new InvalidOperationException("no list to pull on screen");
+            list.BeginRefresh();
         }
 
         /// <summary>Text ending in \n also presses the keyboard's return key.</summary>

@@ -24,7 +24,7 @@ namespace Com.OneSignal
 
         private static string DataFile(string name)
         {
-            var folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            var folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             Directory.CreateDirectory(folder);
             return Path.Combine(folder, name);
         }

@@ -9,9 +9,19 @@ namespace Plugin.Settings
 {
     public static class CrossSettings
     {
-        private static readonly Lazy<ISettings> current = new Lazy<ISettings>(() => new FileSettings());
+        private static FileSettings current;
 
-        public static ISettings Current => current.Value;
+        /// <summary>The settings of the current app data folder (a test may give each run its own HOME).</summary>
+        public static ISettings Current
+        {
+            get
+            {
+                var folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
+                if (current?.Folder != folder)
+                    current = new FileSettings(folder);
+                return current;
+            }
+        }
     }
 
     internal class FileSettings : ISettings
@@ -19,9 +29,11 @@ namespace Plugin.Settings
         private readonly string file;
         private readonly Dictionary<string, string> values;
 
-        public FileSettings()
+        public readonly string Folder;
+
+        public FileSettings(string folder)
         {
-            var folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
+            Folder = folder;
             file = Path.Combine(folder, "settings.json");
             values = File.Exists(file)
                 ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file))

@@ -223,7 +223,7 @@ namespace FenraRo.Server
             {
                 string id = Q(c, "idAnuncioWeb"), area = Q(c, "idArea"), position = Q(c, "idPuesto");
                 var list = s.Ads.Where(a => a.Area == area && a.Id != id)
-                    .OrderByDescending(a => a.Level == position).ThenByDescending(a => a.Published).Take(5)
+                    .OrderByDescending(a => a.Level == position).ThenByDescending(a => a.Published)
                     .Select(a => Related(s, a));
                 return Ok(new { list });
             });

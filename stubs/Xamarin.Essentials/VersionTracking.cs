@@ -17,7 +17,23 @@ namespace Xamarin.Essentials
             public List<string> Builds { get; set; } = new List<string>();
         }
 
-        private static readonly Lazy<History> history = new Lazy<History>(Load);
+        private static string loadedFile;
+        private static Lazy<History> loaded;
+
+        // Read once per install: another app data folder (a new HOME in the same process) has its own history.
+        private static Lazy<History> history
+        {
+            get
+            {
+                var file = AppDataFolder.File("versiontracking.json");
+                if (file != loadedFile)
+                {
+                    loadedFile = file;
+                    loaded = new Lazy<History>(Load);
+                }
+                return loaded;
+            }
+        }
 
         private static bool isFirstLaunchEver;
         private static bool isFirstLaunchForCurrentVersion;

@@ -74,6 +74,7 @@ namespace FenraRo.ViewModels
                 return new Command(() =>
                 {
                     ShowDescription = !ShowDescription;
+                    RaisePropertyChanged(nameof(ShowDescription));
                 });
             }
         }
@@ -84,6 +85,7 @@ namespace FenraRo.ViewModels
                 return new Command(() =>
                 {
                     ShowRequirements = !ShowRequirements;
+                    RaisePropertyChanged(nameof(ShowRequirements));
                 });
             }
         }
@@ -186,6 +188,7 @@ namespace FenraRo.ViewModels
                     // expected here; the apply button depends on its Applied flag.
                     var dbAd = await DataBase.Instance.GetDbAdAsync(Ad.UrlId);
                     ApplyForJobEnabled = !dbAd.Applied;
+                    RaisePropertyChanged(nameof(Ad), nameof(RelatedOffers), nameof(ApplyForJobEnabled));
                 }
                 else
                 {
@@ -260,6 +263,7 @@ namespace FenraRo.ViewModels
                 {
                     AppliedToAJob = true;
                     ApplyForJobEnabled = false;
+                    RaisePropertyChanged(nameof(ApplyForJobEnabled));
                     // Saves the application locally so the button stays disabled the next time
                     // this ad opens.
                     await DataBase.Instance.SaveAppliedAdAsync(adId);

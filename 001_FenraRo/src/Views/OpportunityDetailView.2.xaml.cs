@@ -19,11 +19,11 @@ namespace FenraRo.Views
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
             SetValue(NavigationPage.HasNavigationBarProperty, false);
             SetValue(ViewModelLocator.AutoWireViewModelProperty, true);
-            BackgroundColor = (Color)Application.Current.Resources["Blue"];
+            BackgroundColor = (Color)GetResource("Blue");
 
             var grid = new Grid
             {
-                BackgroundColor = (Color)Application.Current.Resources["Blue"],
+                BackgroundColor = (Color)GetResource("Blue"),
                 RowSpacing = 0
             };
             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
@@ -39,20 +39,20 @@ namespace FenraRo.Views
             var scrollView = new ScrollView
             {
                 Margin = new Thickness(0, -10, 0, 0),
-                BackgroundColor = (Color)Application.Current.Resources["White"]
+                BackgroundColor = (Color)GetResource("White")
             };
             Grid.SetRow(scrollView, 1);
 
             var scrollContent = new StackLayout
             {
-                BackgroundColor = (Color)Application.Current.Resources["White"]
+                BackgroundColor = (Color)GetResource("White")
             };
 
             var busyIndicator = new ActivityIndicator
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 Margin = new Thickness(0, 10),
-                Color = (Color)Application.Current.Resources["Blue"]
+                Color = (Color)GetResource("Blue")
             };
             busyIndicator.SetBinding(VisualElement.IsVisibleProperty, "IsBusy");
             busyIndicator.SetBinding(ActivityIndicator.IsRunningProperty, "IsBusy");
@@ -61,7 +61,7 @@ namespace FenraRo.Views
             var detailLayout = new StackLayout
             {
                 Padding = new Thickness(20),
-                BackgroundColor = (Color)Application.Current.Resources["White"]
+                BackgroundColor = (Color)GetResource("White")
             };
 
             var headerLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
@@ -69,7 +69,7 @@ namespace FenraRo.Views
 
             var titleLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["BlueGilory16LabelStyle"],
+                Style = (Style)GetResource("BlueGilory16LabelStyle"),
                 FontSize = 22,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
@@ -78,7 +78,7 @@ namespace FenraRo.Views
 
             var companyLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["BlueGilory16LabelStyle"],
+                Style = (Style)GetResource("BlueGilory16LabelStyle"),
                 FontSize = 14,
                 Opacity = 0.5
             };
@@ -104,13 +104,13 @@ namespace FenraRo.Views
             {
                 Text = "Salario",
                 Margin = new Thickness(0, 10, 0, 0),
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 Opacity = 0.5
             });
             var salaryValueLayout = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 0 };
             var salaryLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 FontSize = 14
             };
             salaryLabel.SetBinding(Label.TextProperty, "Ad.Salary");
@@ -122,12 +122,12 @@ namespace FenraRo.Views
             locationLayout.Children.Add(new Label
             {
                 Text = "Ubicación",
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 Opacity = 0.5
             });
             var locationLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 FontSize = 14
             };
             locationLabel.SetBinding(Label.TextProperty, "Ad.Location");
@@ -141,7 +141,7 @@ namespace FenraRo.Views
             var publishTimeLabel = new Label
             {
                 VerticalTextAlignment = TextAlignment.Center,
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 FontSize = 12
             };
             publishTimeLabel.SetBinding(Label.TextProperty, "Ad.TimeSincePublication");
@@ -165,7 +165,7 @@ namespace FenraRo.Views
             var daysLabel = new Label
             {
                 VerticalTextAlignment = TextAlignment.Center,
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 FontSize = 12
             };
             daysLabel.SetBinding(Label.TextProperty, new Binding("Ad.DaysFromPublication", stringFormat: "Hace {0} días"));
@@ -182,7 +182,7 @@ namespace FenraRo.Views
             {
                 Text = "Visto",
                 VerticalTextAlignment = TextAlignment.Center,
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 FontSize = 12
             });
             badgesLayout.Children.Add(viewedLayout);
@@ -208,7 +208,7 @@ namespace FenraRo.Views
             {
                 Text = "Descripción del Puesto",
                 VerticalOptions = LayoutOptions.Center,
-                Style = (Style)Application.Current.Resources["BlueGilory16LabelStyle"]
+                Style = (Style)GetResource("BlueGilory16LabelStyle")
             };
             var descriptionTitleTrigger = new DataTrigger(typeof(Label))
             {
@@ -238,7 +238,7 @@ namespace FenraRo.Views
             var descriptionLabel = new Label
             {
                 IsVisible = false,
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 Margin = new Thickness(0, 10, 0, 0)
             };
             descriptionLabel.SetBinding(Label.TextProperty, "Ad.Description");
@@ -271,7 +271,7 @@ namespace FenraRo.Views
             {
                 Text = "Requisitos",
                 VerticalOptions = LayoutOptions.Center,
-                Style = (Style)Application.Current.Resources["BlueGilory16LabelStyle"]
+                Style = (Style)GetResource("BlueGilory16LabelStyle")
             };
             var requirementsTitleTrigger = new DataTrigger(typeof(Label))
             {
@@ -309,7 +309,7 @@ namespace FenraRo.Views
 
             var studiesLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 Margin = new Thickness(0, 10, 0, 0),
                 FontAttributes = FontAttributes.Bold,
                 Text = "Estudios"
@@ -325,7 +325,7 @@ namespace FenraRo.Views
 
             var experienceLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 FontAttributes = FontAttributes.Bold,
                 Text = "Experiencia"
             };
@@ -340,7 +340,7 @@ namespace FenraRo.Views
 
             var languagesLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 FontAttributes = FontAttributes.Bold,
                 Text = "Idiomas"
             };
@@ -355,7 +355,7 @@ namespace FenraRo.Views
 
             var programsLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["Blue13LabelStyle"],
+                Style = (Style)GetResource("Blue13LabelStyle"),
                 FontAttributes = FontAttributes.Bold,
                 Text = "Programas"
             };
@@ -375,11 +375,11 @@ namespace FenraRo.Views
 
             var relatedLayout = new StackLayout
             {
-                BackgroundColor = (Color)Application.Current.Resources["BackgroundSkyBlue"]
+                BackgroundColor = (Color)GetResource("BackgroundSkyBlue")
             };
             relatedLayout.Children.Add(new Label
             {
-                Style = (Style)Application.Current.Resources["BlueGilory16LabelStyle"],
+                Style = (Style)GetResource("BlueGilory16LabelStyle"),
                 Margin = new Thickness(20),
                 Text = "Ofertas Relacionadas"
             });
@@ -408,7 +408,7 @@ namespace FenraRo.Views
 
             var applyButton = new Button
             {
-                Style = (Style)Application.Current.Resources["SecondaryButton"],
+                Style = (Style)GetResource("SecondaryButton"),
                 Text = "Postularme",
                 Margin = new Thickness(16)
             };
@@ -417,6 +417,12 @@ namespace FenraRo.Views
             grid.Children.Add(applyLayout);
 
             Content = grid;
+        }
+
+        static object GetResource(string key)
+        {
+            // The indexer misses keys of the merged style dictionaries; TryGetValue searches them.
+            return Application.Current.Resources.TryGetValue(key, out var value) ? value : throw new System.Collections.Generic.KeyNotFoundException(key);
         }
     }
 }

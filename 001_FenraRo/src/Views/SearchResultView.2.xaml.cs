@@ -255,7 +255,8 @@ namespace FenraRo.Views
         {
             if (Resources.TryGetValue(key, out var value))
                 return (T)value;
-            return (T)Application.Current.Resources[key];
+            // The indexer misses keys of the merged style dictionaries; TryGetValue searches them.
+            return Application.Current.Resources.TryGetValue(key, out value) ? (T)value : throw new System.Collections.Generic.KeyNotFoundException(key);
         }
     }
 }

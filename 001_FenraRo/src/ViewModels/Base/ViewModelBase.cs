@@ -48,16 +48,20 @@ namespace FenraRo.ViewModels.Base
         }
 
         /// <summary>
-        /// Called by the navigation service with the parameter the page was opened with.
+        /// Called by the navigation service with the parameter the page was opened with, and by
+        /// OnAppearing with null for a page shown without navigation (a tab's first page).
         /// </summary>
         public virtual Task InitializeAsync(object navigationData)
         {
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// Called by the pages that tell their view model they appear (the tabs' first pages).
+        /// </summary>
         public virtual Task OnAppearing()
         {
-            return Task.CompletedTask;
+            return InitializeAsync(null);
         }
 
         public virtual Task OnBackButtonPressed()

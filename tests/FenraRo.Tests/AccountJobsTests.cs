@@ -1,0 +1,165 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+using FenraRo.Exceptions;
+using FenraRo.Models;
+using FenraRo.Services.HttpClient;
+using FenraRo.ViewModels;
+using FenraRo.ViewModels.Base;
+using Xamarin.Forms;
+using Xunit;
+
+namespace FenraRo.Tests
+{
+    /// <summary>Jobs 2-7: explore as a guest, log in, terms, onboarding, sign up, forgot password.</summary>
+    [Collection("device")]
+    public class AccountJobsTests
+    {
+        private static readonly string[] LoginJuan =
+        {
+            "tap Iniciar", "type email juan.perez@correo.example", "type Contrase Juan2024", "tap Iniciar"
+        };
+
+        private static string After(string screen, string marker) => screen.Substring(screen.LastIndexOf(marker, StringComparison.Ordinal));
+
+        [Fact]
+        public void GuestExploresTheTabsWithSearchCountsAndCannotGoBackHome()
+        {
+            var screen = DeviceSession.Run("tap Explorar", "tab 4", "back");
+
+            Assert.Contains("Navigation ViewModel=MenuTabbedViewModel", screen);
+            Assert.Contains("TABS 1 * | 2  | 3  | 4 \n", screen);
+            Assert.Contains("Todos\n36\noportunidades", screen);
+            Assert.Contains("[LoginView]", screen);
+            Assert.EndsWith("(the app has closed)\n", screen.TrimEnd('-', '\n') + "\n");
+        }
+
+        [Fact]
+        public void LoginRefusesBlankAndWrongThenOpensTheUserTabsAlsoAfterARestart()
+        {
+            var home = DeviceSession.NewHome();
+            var screen = DeviceSession.RunIn(home, "tap Iniciar", "tap Iniciar",
+                "type email maria.fernandez@correo.example", "type Contrase mala", "tap Iniciar",
+                "type Contrase Clave123", "tap Iniciar", "tab 4", "tab 5");
+
+            Assert.Contains("ALERT : Debes ingresar nombre de usuario y contraseña para iniciar sesión", screen);
+            Assert.Contains("ALERT Error: Usuario y/o contraseña incorrecta", screen);
+            Assert.Contains("TABS 1 * | 2  | 3  | 4  | 5 \n", screen);
+            Assert.Contains("[NotificationsView]", screen);
+            Assert.Contains("[ProfileView]", screen);
+            Assert.Contains("María", After(screen, "[ProfileView]"));
+
+            var restart = DeviceSession.RunIn(home, "show");
+            Assert.DoesNotContain("[HomeView]", restart);
+            Assert.Contains("TABS 1 * | 2  | 3  | 4  | 5 \n", restart);
+        }
+
+        [Fact]
+        public void TermsPopupPreviewsReadsMoreAndItsAnswerIsKeptByTheServer()
+        {
+            var home = DeviceSession.NewHome();
+            var screen = DeviceSession.RunIn(home, LoginJuan.Concat(new[] { "tap Leer", "tap No acepto" }).ToArray());
+
+            var popup = After(screen, "POPUP");
+            Assert.StartsWith("POPUP  [TermsAndConditionsView]\nTransferencia de datos a terceros", popup);
+            Assert.Contains("Nunca se comparten tu contraseña ni los datos de tu documento sin que te postules a un aviso con...\nLeer más", screen);
+            Assert.Contains("Plazo de conservación", popup);
+            Assert.DoesNotContain("Leer más", popup);
+            Assert.Contains("[OnBoardingView]", After(screen, "[No acepto]"));
+
+            // Asked again, the server has the answer: no popup on the next login.
+            var again = DeviceSession.RunIn(home, new[] { "tab 5", "tap Cerrar" }.Concat(LoginJuan).ToArray());
+            Assert.DoesNotContain("POPUP", again);
+            Assert.Contains("[OnBoardingView]", again);
+        }
+
+        [Fact]
+        public void OnboardingTakesThreeAreasAndOneFrequencyThenTheNextLoginGoesToTheTabs()
+        {
+            var home = DeviceSession.NewHome();
+            var screen = DeviceSession.RunIn(home, LoginJuan.Concat(new[]
+            {
+                "tap [Acepto]", "select 1", "select 2", "select 3", "select 4", "select 3", "tap Limpiar",
+                "select 1", "select 2", "select 5", "select 6", "tap Siguiente", "select 2", "select 1", "tap Guardar",
+            }).ToArray());
+
+            var shown = screen.Split("----------------------------------------\n", StringSplitOptions.RemoveEmptyEntries);
+            Assert.Contains("Hola Juan", shown[5]);
+            // A fourth area is refused, a selected one can be unselected, clean clears all.
+            Assert.Contains("3. Ventas y Atención al Cliente | (ic_check.png)\n  4. Marketing y Comunicación\n", shown[9]);
+            Assert.Contains("1. Tecnología e Innovación | (ic_check.png)\n  2. Administración y Finanzas | (ic_check.png)\n  3. Ventas y Atención al Cliente\n", shown[10]);
+            Assert.DoesNotContain("ic_check", shown[11]);
+            Assert.Contains("5. Salud | (ic_check.png)\n  6. Logística y Operaciones\n", shown[15]);
+            // One frequency stays selected.
+            Assert.Contains("1. Diaria | (ic_check.png)\n  2. Semanal\n", shown[18]);
+            Assert.Contains("Navigation ViewModel=NotificationsSuccessfullyConfiguredViewModel", shown[19]);
+            Assert.Contains("TABS 1 * | 2  | 3  | 4  | 5 \n", shown[19]);
+
+            var again = DeviceSession.RunIn(home, new[] { "tab 5", "tap Cerrar" }.Concat(LoginJuan).ToArray());
+            Assert.DoesNotContain("[OnBoardingView]", again);
+            Assert.Contains("TABS 1 * | 2  | 3  | 4  | 5 \n", After(again, "Navigation ViewModel=MenuTabbedViewModel"));
+        }
+
+        [Fact]
+        public void SignUpAndForgotPasswordShowTheirWebPagesAndBackReturns()
+        {
+            var screen = DeviceSession.Run("tap Registrarme", "back", "tap Iniciar", "tap Olvidaste", "back");
+
+            Assert.Contains("[SignUpView]", screen);
+            Assert.Contains("WEB https://trabajo.example/registro/", screen);
+            Assert.Contains("[HomeView]", After(screen, "[SignUpView]"));
+            Assert.Contains("[ForgotPasswordView]", screen);
+            Assert.Contains("WEB https://jobs.example/home/login", screen);
+            Assert.Contains("[LoginView]", After(screen, "[ForgotPasswordView]"));
+        }
+
+        [Fact]
+        public async Task ForgotPasswordViewModelAlertsForAKnownAndAnUnknownEmailAndPopsEitherWay()
+        {
+            Environment.SetEnvironmentVariable("HOME", DeviceSession.NewHome());
+            Forms.Init(global::Android.App.Application.Context, null);
+            FenraRo.Helpers.Settings.ServerAddress = DeviceSession.ServerAddress;
+            ViewModelLocator.RegisterDependencies(false);
+            Application.Current = new Application { MainPage = new NavigationPage(new ContentPage()) };
+            var stack = Application.Current.MainPage.Navigation.NavigationStack;
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                foreach (var (email, alert) in new[]
+                {
+                    ("maria.fernandez@correo.example", "ALERT Recuperar Contraseña: El email fue enviado a la casilla de correo proporcionada."),
+                    ("nadie@correo.example", "ALERT Error: El email no pudo ser enviado."),
+                })
+                {
+                    // The view model on a page of its own (the view's web page plays no part in it).
+                    var viewModel = ViewModelLocator.Resolve<ForgotPasswordViewModel>();
+                    await Application.Current.MainPage.Navigation.PushAsync(new ContentPage { BindingContext = viewModel });
+                    viewModel.UserEmail = email;
+                    viewModel.PasswordRecoveryCommand.Execute(null);
+                    for (int i = 0; i < 200 && stack.Count > 1; i++)
+                        await Task.Delay(50);
+
+                    Assert.Single(stack);
+                    Assert.Contains(alert, output.ToString());
+                }
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+        }
+
+        [Fact]
+        public async Task RequestProviderThrowsOnAnHttpErrorStatus()
+        {
+            var error = await Assert.ThrowsAsync<RequestProviderException>(() =>
+                new RequestProvider().GetAsync<ApiResponse<AuthResponse>>(DeviceSession.ServerAddress + "/app/no-such-path"));
+
+            Assert.Equal(HttpStatusCode.NotFound, error.HttpStatusCode);
+        }
+    }
+}
