@@ -63,6 +63,27 @@ namespace FenraRo.Tests
             return output.Result + error.Result;
         }
 
+        /// <summary>
+        /// Runs the device inside this process on the install in home, for the pages that only the
+        /// app's own calls open (no screen does).
+        /// </summary>
+        public static void InProcess(string home, Action<FenraRo.DeviceStandIn.Phone> use)
+        {
+            var oldHome = Environment.GetEnvironmentVariable("HOME");
+            Environment.SetEnvironmentVariable("HOME", home);
+            var phone = new FenraRo.DeviceStandIn.Phone();
+            try
+            {
+                phone.Start(serverOfHome[home]);
+                use(phone);
+            }
+            finally
+            {
+                phone.Stop();
+                Environment.SetEnvironmentVariable("HOME", oldHome);
+            }
+        }
+
         private static string StartServer()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

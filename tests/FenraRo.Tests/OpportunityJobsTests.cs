@@ -90,14 +90,8 @@ namespace FenraRo.Tests
         [Fact]
         public void ApplyForJobPageNeedsSalaryAndCurrencyThenApplies()
         {
-            var home = Path.Combine(Path.GetTempPath(), "fenraro-tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
-            var oldHome = Environment.GetEnvironmentVariable("HOME");
-            Environment.SetEnvironmentVariable("HOME", home);
-            var phone = new Phone();
-            try
+            DeviceSession.InProcess(DeviceSession.NewHome(), phone =>
             {
-                phone.Start(DeviceSession.ServerAddress);
                 foreach (var command in LogIn)
                     phone.Run(command);
                 ViewModelLocator.Resolve<INavigationService>().NavigateToAsync<ApplyForJobViewModel>(
@@ -112,12 +106,7 @@ namespace FenraRo.Tests
 
                 Assert.Contains("ALERT Postulado: Postulación realizada con éxito", applied);
                 Assert.Contains("ANALYTICS JobApplication AdId=5003 Area=Tecnología e Innovación PositionLevel=Técnico", applied);
-            }
-            finally
-            {
-                phone.Stop();
-                Environment.SetEnvironmentVariable("HOME", oldHome);
-            }
+            });
         }
 
         [Fact]

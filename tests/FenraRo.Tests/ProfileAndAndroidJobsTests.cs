@@ -77,24 +77,15 @@ namespace FenraRo.Tests
         {
             var home = DeviceSession.NewHome();
             DeviceSession.RunIn(home, "show");
-            var oldHome = Environment.GetEnvironmentVariable("HOME");
-            Environment.SetEnvironmentVariable("HOME", home);
-            var phone = new Phone();
-            try
+            DeviceSession.InProcess(home, phone =>
             {
-                phone.Start(DeviceSession.ServerAddress);
                 _ = ViewModelLocator.Resolve<INavigationService>().NavigateToAsync<AboutPageViewModel>();
                 var screen = phone.Run("show");
 
                 Assert.Contains("[AboutPageView] ==\nFirstLaunch: False\nFirstLaunchCurrent: False\nFirstLaunchBuild: False\n" +
                     "CurrentVersion: 1.0.0\nCurrentBuild: 0\nPreviousVersion:\nPreviousBuild:\nFirstVersion: 1.0.0\nFirstBuild: 0\n" +
                     "VersionHistory: 1.0.0\nBuildHistory: 0\nDeviceType: Physical", screen);
-            }
-            finally
-            {
-                phone.Stop();
-                Environment.SetEnvironmentVariable("HOME", oldHome);
-            }
+            });
         }
 
         [Fact]

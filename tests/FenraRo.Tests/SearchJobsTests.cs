@@ -117,13 +117,8 @@ namespace FenraRo.Tests
         [Fact]
         public void CompaniesForALevelListWithCountsAndOpenTheirResults()
         {
-            var home = DeviceSession.NewHome();
-            var oldHome = Environment.GetEnvironmentVariable("HOME");
-            Environment.SetEnvironmentVariable("HOME", home);
-            var phone = new Phone();
-            try
+            DeviceSession.InProcess(DeviceSession.NewHome(), phone =>
             {
-                phone.Start(DeviceSession.ServerAddress);
                 phone.Run("tap Explorar");
                 _ = ViewModelLocator.Resolve<INavigationService>().NavigateToAsync<SearchResultByCompanyViewModel>(new SearchFilter { Level = "gerente" }, true);
                 var companies = phone.Run("show");
@@ -136,12 +131,7 @@ namespace FenraRo.Tests
                 Assert.Contains("  1. Gerente de Tecnología | Banco del Plata", results);
                 Assert.Contains("  2. Gerente de Marketing | Banco del Plata", results);
                 Assert.Contains("Entidad financiera con 40 sucursales", LastScreen(results));
-            }
-            finally
-            {
-                phone.Stop();
-                Environment.SetEnvironmentVariable("HOME", oldHome);
-            }
+            });
         }
 
         [Fact]
