@@ -27,22 +27,12 @@ namespace Android.Gms.Ads
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize LargeBanner = new AdSize(320, 100);
-        public static readonly AdSize MediumRectangle = new AdSize(300, 250);
-        public static readonly AdSize FullBanner = new AdSize(468, 60);
-        public static readonly AdSize Leaderboard = new AdSize(728, 90);
-        // Full width, height chosen by the screen.
-        public static readonly AdSize SmartBanner = new AdSize(-1, -2);
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; }
-        public int Height { get; }
+        public static readonly AdSize Banner = new AdSize();
+        public static readonly AdSize LargeBanner = new AdSize();
+        public static readonly AdSize MediumRectangle = new AdSize();
+        public static readonly AdSize FullBanner = new AdSize();
+        public static readonly AdSize Leaderboard = new AdSize();
+        public static readonly AdSize SmartBanner = new AdSize();
     }
 
     public class AdRequest

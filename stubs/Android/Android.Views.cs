@@ -20,8 +20,6 @@ namespace Android.Views
 
         public Context Context { get; }
 
-        public ViewGroup Parent { get; internal set; }
-
         public Drawable Background { get; set; }
 
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
@@ -52,12 +50,10 @@ namespace Android.Views
         public void AddView(View child)
         {
             child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
-            child.Parent = this;
         }
 
         public class LayoutParams
         {
-            public const int MatchParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height)

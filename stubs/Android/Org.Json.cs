@@ -10,16 +10,7 @@ namespace Org.Json
 
         public JSONObject(string json)
         {
-            try
-            {
-                root = JsonDocument.Parse(json).RootElement;
-            }
-            catch (JsonException e)
-            {
-                throw new JSONException(e.Message);
-            }
-            if (root.ValueKind != JsonValueKind.Object)
-                throw new JSONException("Value " + json + " cannot be converted to JSONObject");
+            root = JsonDocument.Parse(json).RootElement;
         }
 
         /// <summary>
@@ -44,11 +35,6 @@ namespace Org.Json
         static string AsString(JsonElement value)
         {
             return value.ValueKind == JsonValueKind.String ? value.GetString() : value.GetRawText();
-        }
-
-        public override string ToString()
-        {
-            return root.GetRawText();
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Plugin.CurrentActivity package: the activity that initialized it and the app's context.
+// Stand-in for the Plugin.CurrentActivity package: the app's context, taken from the activity that initializes it.
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -9,13 +9,10 @@ namespace Plugin.CurrentActivity
     {
         public static CrossCurrentActivity Current { get; } = new CrossCurrentActivity();
 
-        public Activity Activity { get; set; }
-
         public Context AppContext { get; set; }
 
         public void Init(Activity activity, Bundle bundle)
         {
-            Activity = activity;
             AppContext = activity.ApplicationContext;
         }
     }

@@ -14,8 +14,6 @@ namespace Com.OneSignal
 
         public static OneSignal Current { get; } = new OneSignal();
 
-        public string AppId { get; private set; }
-
         /// <summary>Whether the device may receive pushes.</summary>
         public bool Registered { get; private set; }
 
@@ -24,14 +22,11 @@ namespace Com.OneSignal
 
         private static string DataFile(string name)
         {
-            var folder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
-            Directory.CreateDirectory(folder);
-            return Path.Combine(folder, name);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create), name);
         }
 
         public Builder StartInit(string appId)
         {
-            AppId = appId;
             return new Builder(this);
         }
 

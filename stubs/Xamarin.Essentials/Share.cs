@@ -16,8 +16,6 @@ namespace Xamarin.Essentials
 
     public static class Share
     {
-        public static Task RequestAsync(string text, string title) => RequestAsync(new ShareTextRequest { Title = title, Text = text });
-
         public static Task RequestAsync(ShareTextRequest request)
         {
             var parts = new[] { request.Title, request.Text, request.Uri }.Where(part => !string.IsNullOrEmpty(part));

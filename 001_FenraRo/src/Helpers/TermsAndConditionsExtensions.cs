@@ -11,7 +11,7 @@ namespace FenraRo.Helpers
         /// </summary>
         public static string ToFormattedString(this TermsAndConditions termsAndConditions)
         {
-            var sections = (termsAndConditions.Content ?? Enumerable.Empty<TermAndConditionsDescription>().ToList())
+            var sections = (termsAndConditions.Content ?? Enumerable.Empty<TermAndConditionsDescription>())
                 .Select(section => string.Join("\n", new[] { section.Subtitle, section.Description }
                     .Where(text => !string.IsNullOrWhiteSpace(text))
                     .Select(text => text.Trim())))

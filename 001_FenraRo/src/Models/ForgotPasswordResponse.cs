@@ -9,8 +9,5 @@ namespace FenraRo.Models
         /// </summary>
         [JsonProperty("enviado")]
         public bool Sent { get; set; }
-
-        [JsonProperty("msg")]
-        public string Message { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -273,7 +274,7 @@ namespace FenraRo.ViewModels
         /// <summary>
         /// The filter holds a comma-separated list of slugs.
         /// </summary>
-        private static void MarkSelected(System.Collections.Generic.IEnumerable<FilterOption> options, string slugs)
+        private static void MarkSelected(IEnumerable<FilterOption> options, string slugs)
         {
             var selected = (slugs ?? string.Empty).Split(',');
             foreach (var option in options.Where(o => selected.Contains(o.Slug)))

@@ -165,18 +165,11 @@ namespace Xamarin.Forms
         }
 
         /// <summary>
-        /// The size the text of a Label, Button or Entry needs on one line (wrapped at the width
-        /// given); other views need their requested size.
+        /// The device draws no native views, so a view needs the size it requests.
         /// </summary>
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
         {
-            var text = (view as Label)?.Text ?? (view as Button)?.Text ?? (view as Entry)?.Text ?? (view as Entry)?.Placeholder;
-            var fontSize = (view as Label)?.FontSize ?? (view as Button)?.FontSize ?? (view as Entry)?.FontSize ?? 14;
-            if (text == null)
-                return new SizeRequest(new Size(Math.Max(view.WidthRequest, 0), Math.Max(view.HeightRequest, 0)));
-            var width = text.Length * fontSize * 0.55;
-            var lines = double.IsInfinity(widthConstraint) || width <= widthConstraint ? 1 : Math.Ceiling(width / widthConstraint);
-            return new SizeRequest(new Size(Math.Min(width, widthConstraint), Math.Min(lines * fontSize * 1.3, heightConstraint)));
+            return new SizeRequest(new Size(Math.Max(view.WidthRequest, 0), Math.Max(view.HeightRequest, 0)));
         }
 
         class MainThreadTicker : Ticker

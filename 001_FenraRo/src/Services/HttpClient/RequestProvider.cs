@@ -27,11 +27,9 @@ namespace FenraRo.Services.HttpClient
             DateTimeZoneHandling = DateTimeZoneHandling.Local
         };
 
-        public async Task<TResult> GetAsync<TResult>(string uri, string token = "", CancellationToken? cancellationToken = null, string userKeyParamName = "user_key")
+        public Task<TResult> GetAsync<TResult>(string uri, string token = "", CancellationToken? cancellationToken = null, string userKeyParamName = "user_key")
         {
-            var httpClient = CreateHttpClient(userKeyParamName, token);
-            var response = await httpClient.GetAsync(uri, cancellationToken ?? CancellationToken.None);
-            return await ReadResponse<TResult>(response);
+            return SendAsync<TResult>(HttpMethod.Get, uri, null, token, string.Empty, cancellationToken, userKeyParamName);
         }
 
         public Task<TResult> PostAsync<TResult>(string uri, TResult data, string token = "", string header = "", CancellationToken? cancellationToken = null, string userKeyParamName = "user_key")
@@ -89,19 +87,13 @@ namespace FenraRo.Services.HttpClient
             }
 
             var response = await httpClient.SendAsync(request, cancellationToken ?? CancellationToken.None);
-            return await ReadResponse<TResult>(response);
+            await HandleResponse(response);
+            return JsonConvert.DeserializeObject<TResult>(await response.Content.ReadAsStringAsync(), serializerSettings);
         }
 
         private HttpContent JsonContent(object data)
         {
             return new StringContent(JsonConvert.SerializeObject(data, serializerSettings), System.Text.Encoding.UTF8, "application/json");
-        }
-
-        private async Task<TResult> ReadResponse<TResult>(HttpResponseMessage response)
-        {
-            await HandleResponse(response);
-            var serialized = await response.Content.ReadAsStringAsync();
-            return JsonConvert.DeserializeObject<TResult>(serialized, serializerSettings);
         }
 
         private static async Task HandleResponse(HttpResponseMessage response)

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Threading.Tasks;
 using FenraRo.Helpers;
 using FenraRo.Services.LogService;
@@ -227,7 +226,7 @@ namespace FenraRo.Services.Navigation
         {
             var pageName = viewModelType.FullName.Replace(".ViewModels.", ".Views.");
             pageName = pageName.Substring(0, pageName.Length - "Model".Length);
-            var pageType = viewModelType.GetTypeInfo().Assembly.GetType(pageName);
+            var pageType = viewModelType.Assembly.GetType(pageName);
             if (pageType == null)
             {
                 throw new Exception($"No page {pageName} for {viewModelType.FullName}");

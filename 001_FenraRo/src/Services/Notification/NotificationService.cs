@@ -156,7 +156,7 @@ namespace FenraRo.Services.Notification
 
         private static bool IsSuccess<T>(ApiResponse<T> response)
         {
-            return response?.ResponseMeta?.Status != null && response.ResponseMeta.Status.ToLowerInvariant().Equals("success");
+            return string.Equals(response?.ResponseMeta?.Status, "success", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

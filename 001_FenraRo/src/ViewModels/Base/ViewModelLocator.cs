@@ -35,11 +35,6 @@ namespace FenraRo.ViewModels.Base
             return (bool)bindable.GetValue(AutoWireViewModelProperty);
         }
 
-        public static void SetAutoWireViewModel(BindableObject bindable, bool value)
-        {
-            bindable.SetValue(AutoWireViewModelProperty, value);
-        }
-
         /// <summary>
         /// Builds a new container on every call. The app ships no mock services, so useMocks
         /// selects nothing: the real services are always registered.

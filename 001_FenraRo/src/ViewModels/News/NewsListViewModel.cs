@@ -92,7 +92,7 @@ namespace FenraRo.ViewModels.News
 
                 var selected = tabsList.Content.FirstOrDefault(t => t.IsSelected)?.Title ?? AllTab;
                 tabsList = new TabsList<TagTab>();
-                tabsList.SetTabs(new[] { AllTab }.Concat(allNews.SelectMany(n => n.Tags ?? new List<string>()).Distinct())
+                tabsList.SetTabs(new[] { AllTab }.Concat(allNews.SelectMany(n => n.Tags).Distinct())
                     .Select(tag => new TagTab { Title = tag }));
                 OnPropertyChanged(nameof(Tabs));
                 SelectTab(Tabs.Any(t => t.Title == selected) ? selected : AllTab);
@@ -116,7 +116,7 @@ namespace FenraRo.ViewModels.News
 
             News = new ObservableCollection<NewsDetails>(tag == AllTab
                 ? allNews
-                : allNews.Where(n => n.Tags != null && n.Tags.Contains(tag)));
+                : allNews.Where(n => n.Tags.Contains(tag)));
         }
 
         private async void OpenNews(NewsDetails item)
