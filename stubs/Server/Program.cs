@@ -62,7 +62,7 @@ namespace FenraRo.Server
     public class UserRow
     {
         public string Id { get; set; } public string IdUser { get; set; } public string IdPostulante { get; set; } public string Email { get; set; } public string Password { get; set; }
-        public string Nombres { get; set; } public string Apellidos { get; set; } public DateTime FechaNac { get; set; } public string TipoDoc { get; set; } public string NumDoc { get; set; }
+        public string Nombres { get; set; } public string Apellidos { get; set; } public DateTime FechaNac { get; set; } public string TipoDoc { get; set; } public string NumDoc { get; set; } public string UrlFoto { get; set; }
         public DateTime Registered { get; set; } public int Terms { get; set; } public DateTime? LastLogin;
     }
     public class ApplicationRow { public string Postulant { get; set; } public string Ad { get; set; } public double Hours { get; set; } public DateTime Date; }
@@ -347,7 +347,7 @@ namespace FenraRo.Server
                     {
                         id = user.Id, idUser = user.IdUser, idPostulante = user.IdPostulante, nombres = user.Nombres, apellidos = user.Apellidos,
                         idPais = "1", slug = Slug(user.Nombres + " " + user.Apellidos), email = user.Email, fechaNac = Iso(user.FechaNac),
-                        tipoDoc = user.TipoDoc, numDoc = user.NumDoc, edad = age
+                        tipoDoc = user.TipoDoc, numDoc = user.NumDoc, edad = age, urlfoto = user.UrlFoto
                     },
                     usuario = new Dictionary<string, object>
                     {

@@ -1,14 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using FenraRo.Exceptions;
 using FenraRo.Models;
 using FenraRo.Services.HttpClient;
-using FenraRo.ViewModels;
-using FenraRo.ViewModels.Base;
-using Xamarin.Forms;
 using Xunit;
 
 namespace FenraRo.Tests
@@ -116,41 +112,17 @@ namespace FenraRo.Tests
         }
 
         [Fact]
-        public async Task ForgotPasswordViewModelAlertsForAKnownAndAnUnknownEmailAndPopsEitherWay()
+        public void ForgotPasswordSendsTheRecoveryForAKnownEmailRefusesAnUnknownOneAndReturnsToLogin()
         {
-            Environment.SetEnvironmentVariable("HOME", DeviceSession.NewHome());
-            Forms.Init(global::Android.App.Application.Context, null);
-            FenraRo.Helpers.Settings.ServerAddress = DeviceSession.ServerAddress;
-            ViewModelLocator.RegisterDependencies(false);
-            Application.Current = new Application { MainPage = new NavigationPage(new ContentPage()) };
-            var stack = Application.Current.MainPage.Navigation.NavigationStack;
-            var console = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                foreach (var (email, alert) in new[]
-                {
-                    ("maria.fernandez@correo.example", "ALERT Recuperar Contraseña: El email fue enviado a la casilla de correo proporcionada."),
-                    ("nadie@correo.example", "ALERT Error: El email no pudo ser enviado."),
-                })
-                {
-                    // The view model on a page of its own (the view's web page plays no part in it).
-                    var viewModel = ViewModelLocator.Resolve<ForgotPasswordViewModel>();
-                    await Application.Current.MainPage.Navigation.PushAsync(new ContentPage { BindingContext = viewModel });
-                    viewModel.UserEmail = email;
-                    viewModel.PasswordRecoveryCommand.Execute(null);
-                    for (int i = 0; i < 200 && stack.Count > 1; i++)
-                        await Task.Delay(50);
+            var screen = DeviceSession.Run("tap Iniciar", "tap Olvidaste", "tap [Recuperar contraseña]",
+                "type email maria.fernandez@correo.example", "tap [Recuperar contraseña]",
+                "tap Olvidaste", "type email nadie@correo.example", "tap [Recuperar contraseña]");
 
-                    Assert.Single(stack);
-                    Assert.Contains(alert, output.ToString());
-                }
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            // A blank email leaves the button disabled.
+            Assert.Contains("ERROR nothing happens on tapping [Recuperar contraseña]", screen);
+            Assert.Contains("ALERT Recuperar Contraseña: El email fue enviado a la casilla de correo proporcionada. " +
+                "El proceso puede demorar unos minutos, disculpe la demora.\n==  [LoginView]", screen);
+            Assert.Contains("ALERT Error: El email no pudo ser enviado. Por favor intente más tarde, disculpe la molestia.\n==  [LoginView]", screen);
         }
 
         [Fact]

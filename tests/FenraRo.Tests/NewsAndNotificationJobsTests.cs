@@ -74,7 +74,7 @@ namespace FenraRo.Tests
         {
             var home = DeviceSession.NewHome();
             var s = Screens(DeviceSession.RunIn(home, Login.Concat(new[] { AdPush, "open", "back", SearchPush, "open", "back", CampaignPush, "open",
-                "push {\"title\":\"Hola\",\"body\":\"Sin tipo\"}", "open", "tab 4" }).ToArray()));
+                "push {\"title\":\"Hola\",\"body\":\"Sin tipo\"}", "open", "tab 4", "tab 1", "tap Todos", "select 1" }).ToArray()));
 
             Assert.Contains("NOTIFICATION Nuevo aviso: Desarrollador .NET Senior", s[5]);
             Assert.Contains("[OpportunityDetailView]", s[6]);
@@ -85,6 +85,8 @@ namespace FenraRo.Tests
             Assert.DoesNotContain("Navigation", s[14]);
             Assert.Contains("[SearchView]", s[14]);
             Assert.Contains("  1. Hola | Sin tipo", s[15]);
+            // Pages opened after the pushes still log their navigation.
+            Assert.Contains("ANALYTICS Navigation ViewModel=OpportunityDetailViewModel", s[18]);
 
             var database = Directory.GetFiles(Path.Combine(home, "Documents"), "FenraRo_Mar*.db3").Single();
             using var connection = new SQLiteConnection(database);

@@ -4,10 +4,6 @@ using System.Globalization;
 using System.IO;
 using FenraRo.Android.DependencyServicesImplementation;
 using FenraRo.Android.Renderers;
-using FenraRo.DeviceStandIn;
-using FenraRo.Services.Navigation;
-using FenraRo.ViewModels;
-using FenraRo.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -34,7 +30,7 @@ namespace FenraRo.Tests
             var screen = DeviceSession.Run(LoggedIn("tab 5", "tap Mis Postulaciones", "select 2",
                 "back", "back", "tap Datos de cuenta", "tap Modificar", "back", "tap Mi Perfil"));
 
-            Assert.Contains("[ProfileView] ==\nTABS 1  | 2  | 3  | 4  | 5 *\nPerfil de Usuario\n(Default.png)\nMaría", screen);
+            Assert.Contains("[ProfileView] ==\nTABS 1  | 2  | 3  | 4  | 5 *\nPerfil de Usuario\n(maria-fernandez.jpg)\nMaría", screen);
             Assert.Contains("  1. Desarrollador Mobile Xamarin | Andes Software", screen);
             Assert.Contains("Hace 20 horas", screen);
             Assert.Contains("  2. Analista de Créditos | Banco del Plata", screen);
@@ -52,6 +48,7 @@ namespace FenraRo.Tests
             var screen = DeviceSession.Run("tap Iniciar Sesión", "type mail juan.perez@correo.example", "type ontrase Juan2024",
                 "tap Iniciar Sesión", "tap Acepto", "select 1", "tap Siguiente", "select 1", "tap Guardar", "tab 5", "tap Mis Postulaciones");
 
+            Assert.Contains("Perfil de Usuario\n(Default.png)\nJuan", screen);
             Assert.Contains("[MyApplicationsView] ==\n[(ic_back_nav_white.png)]\nMis Postulaciones\nAún no hay postulaciones.", Last(screen));
         }
 
@@ -73,19 +70,15 @@ namespace FenraRo.Tests
         }
 
         [Fact]
-        public void AboutPageOpenedByTheNavigationServiceShowsTheVersionFactsOfASecondStart()
+        public void TappingTheVersionLineOpensTheAboutPageWithTheVersionFactsOfASecondStart()
         {
             var home = DeviceSession.NewHome();
-            DeviceSession.RunIn(home, "show");
-            DeviceSession.InProcess(home, phone =>
-            {
-                _ = ViewModelLocator.Resolve<INavigationService>().NavigateToAsync<AboutPageViewModel>();
-                var screen = phone.Run("show");
+            DeviceSession.RunIn(home, Login);
+            var screen = DeviceSession.RunIn(home, "tab 5", "tap Versión 1.0.0 (0)");
 
-                Assert.Contains("[AboutPageView] ==\nFirstLaunch: False\nFirstLaunchCurrent: False\nFirstLaunchBuild: False\n" +
-                    "CurrentVersion: 1.0.0\nCurrentBuild: 0\nPreviousVersion:\nPreviousBuild:\nFirstVersion: 1.0.0\nFirstBuild: 0\n" +
-                    "VersionHistory: 1.0.0\nBuildHistory: 0\nDeviceType: Physical", screen);
-            });
+            Assert.Contains("[AboutPageView] ==\nFirstLaunch: False\nFirstLaunchCurrent: False\nFirstLaunchBuild: False\n" +
+                "CurrentVersion: 1.0.0\nCurrentBuild: 0\nPreviousVersion:\nPreviousBuild:\nFirstVersion: 1.0.0\nFirstBuild: 0\n" +
+                "VersionHistory: 1.0.0\nBuildHistory: 0\nDeviceType: Physical", screen);
         }
 
         [Fact]

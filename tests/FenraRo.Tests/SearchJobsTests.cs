@@ -2,15 +2,11 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using FenraRo.DeviceStandIn;
 using FenraRo.Helpers;
 using FenraRo.Models;
 using FenraRo.Services.HttpClient;
-using FenraRo.Services.Navigation;
 using FenraRo.Services.Search;
 using FenraRo.Services.SecureStorageService;
-using FenraRo.ViewModels;
-using FenraRo.ViewModels.Base;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -115,23 +111,20 @@ namespace FenraRo.Tests
         }
 
         [Fact]
-        public void CompaniesForALevelListWithCountsAndOpenTheirResults()
+        public void CompanyTilesListTheCompaniesOfALevelOrAreaWithCountsAndOpenTheirResults()
         {
-            DeviceSession.InProcess(DeviceSession.NewHome(), phone =>
-            {
-                phone.Run("tap Explorar");
-                _ = ViewModelLocator.Resolve<INavigationService>().NavigateToAsync<SearchResultByCompanyViewModel>(new SearchFilter { Level = "gerente" }, true);
-                var companies = phone.Run("show");
-                Assert.Contains("6\nempresas", companies);
-                Assert.Contains("  1. (banco-del-plata.png) | Banco del Plata | 2 anuncios", companies);
-                Assert.Contains("  2. (agencia-faro.png) | Agencia Faro | 1 anuncio | ¡1 oportunidades nuevas!", companies);
+            var output = DeviceSession.Run("tap Explorar", "tap Gerenciales", "select 1", "tap saber más", "back", "back", "tap Tecnología e Innovación");
 
-                var results = phone.Run("select 1") + phone.Run("tap saber más");
-                Assert.Contains("Banco del Plata\n2 anuncios\nsaber más", results);
-                Assert.Contains("  1. Gerente de Tecnología | Banco del Plata", results);
-                Assert.Contains("  2. Gerente de Marketing | Banco del Plata", results);
-                Assert.Contains("Entidad financiera con 40 sucursales", LastScreen(results));
-            });
+            var companies = After(output, "[SearchResultByCompanyView]");
+            Assert.Contains("6\nempresas", companies);
+            Assert.Contains("  1. (banco-del-plata.png) | Banco del Plata | 2 anuncios", companies);
+            Assert.Contains("  2. (agencia-faro.png) | Agencia Faro | 1 anuncio | ¡1 oportunidades nuevas!", companies);
+            var results = After(output, "[SearchResultView]");
+            Assert.Contains("Banco del Plata\n2 anuncios\nsaber más", results);
+            Assert.Contains("  1. Gerente de Tecnología | Banco del Plata", results);
+            Assert.Contains("  2. Gerente de Marketing | Banco del Plata", results);
+            Assert.Contains("Entidad financiera con 40 sucursales", results);
+            Assert.Contains("4\nempresas\n  1. (telecom-oriental.png) | Telecom Oriental | 4 anuncios", LastScreen(output));
         }
 
         [Fact]

@@ -76,6 +76,7 @@ namespace FenraRo.ViewModels
         /// </summary>
         public ICommand MyApplicationsCommand => new Command(() => NavigationService.NavigateToAsync<MyApplicationsViewModel>());
         public ICommand ProfileInfoCommand => new Command(() => NavigationService.NavigateToAsync<ProfileInfoViewModel>());
+        public ICommand AboutCommand => new Command(() => NavigationService.NavigateToAsync<AboutPageViewModel>());
         public ICommand LogoutCommand => new Command(async () => await Logout());
         public ICommand WebProfileCommand => new Command(() => Launcher.OpenAsync($"https://jobs.example/mi-cuenta/mis-datos-personales"));
 

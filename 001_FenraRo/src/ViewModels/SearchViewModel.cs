@@ -387,13 +387,13 @@ namespace FenraRo.ViewModels
             {
                 if (selected.Equals("gerente") || selected.Equals("profesional"))
                 {
-                    await NavigationService.NavigateToAsync<SearchResultViewModel>(new SearchFilter { Level = selected }, true);
+                    await NavigationService.NavigateToAsync<SearchResultByCompanyViewModel>(new SearchFilter { Level = selected }, true);
 
                 }
 
                 if (selected.Equals("tecnologias-de-la-informacion"))
                 {
-                    await NavigationService.NavigateToAsync<SearchResultViewModel>(new SearchFilter { Area = selected }, true);
+                    await NavigationService.NavigateToAsync<SearchResultByCompanyViewModel>(new SearchFilter { Area = selected }, true);
 
                 }
             }

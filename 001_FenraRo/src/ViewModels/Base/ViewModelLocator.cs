@@ -36,11 +36,17 @@ namespace FenraRo.ViewModels.Base
         }
 
         /// <summary>
-        /// Builds a new container on every call. The app ships no mock services, so useMocks
-        /// selects nothing: the real services are always registered.
+        /// Builds the container once; a later call (the push extender's) keeps the one there is.
+        /// The app ships no mock services, so useMocks selects nothing: the real services are
+        /// always registered.
         /// </summary>
         public static void RegisterDependencies(bool useMocks)
         {
+            if (container != null)
+            {
+                return;
+            }
+
             var builder = new ContainerBuilder();
 
             // Services
