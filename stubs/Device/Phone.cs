@@ -62,7 +62,11 @@ namespace FenraRo.DeviceStandIn
             // What the launcher does: the activity marked MainLauncher starts.
             var launcher = Assembly.Load(AndroidAssembly).GetTypes()
                 .First(t => t.GetCustomAttribute<global::Android.App.ActivityAttribute>()?.MainLauncher == true);
+            var before = Application.Current;
             global::Android.App.Activity.Launch(launcher);
+            // The splash starts MainActivity from a worker task: wait (at most 15 s) for the app it loads.
+            for (var start = Environment.TickCount64; Application.Current == before && Environment.TickCount64 - start < 15000;)
+                loop.RunOne(20);
             return Settle();
         }
 
