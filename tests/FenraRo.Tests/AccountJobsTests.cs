@@ -1,10 +1,17 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
 using FenraRo.Exceptions;
 using FenraRo.Models;
+using FenraRo.Models.Enums;
+using FenraRo.Services;
 using FenraRo.Services.HttpClient;
+using FenraRo.Services.SecureStorageService;
+using FenraRo.Services.TermsAndConditionsService;
 using Xunit;
 
 namespace FenraRo.Tests
@@ -30,12 +37,21 @@ namespace FenraRo.Tests
             Assert.Contains("Todos\n36\noportunidades", screen);
             Assert.Contains("[LoginView]", screen);
             Assert.EndsWith("(the app has closed)\n", screen.TrimEnd('-', '\n') + "\n");
+
+            // With no server to answer, exploring shows the error and can be tried again.
+            var offline = DeviceSession.RunIn(DeviceSession.NewHome("http://127.0.0.1:1"), "tap Explorar", "tap Explorar");
+            Assert.DoesNotContain("CRASH", offline);
+            Assert.Equal(3, offline.Split("ALERT Error: Ha ocurrido un error inesperado").Length);
         }
 
         [Fact]
         public void LoginRefusesBlankAndWrongThenOpensTheUserTabsAlsoAfterARestart()
         {
             var home = DeviceSession.NewHome();
+            // María's alerts are kept with two frequencies: one frequency tag is sent.
+            using (var http = new HttpClient())
+                http.PostAsync(DeviceSession.ServerOf(home) + "/app/notificaciones/usuarios/701/configuracion", new StringContent(
+                    "{\"suscripciones\":[{\"id\":\"salud\"}],\"frecuencias\":[{\"id\":1},{\"id\":2}]}", Encoding.UTF8, "application/json")).Wait();
             var screen = DeviceSession.RunIn(home, "tap Iniciar", "tap Iniciar",
                 "type email maria.fernandez@correo.example", "type Contrase mala", "tap Iniciar",
                 "type Contrase Clave123", "tap Iniciar", "tab 4", "tab 5");
@@ -132,6 +148,17 @@ namespace FenraRo.Tests
                 new RequestProvider().GetAsync<ApiResponse<AuthResponse>>(DeviceSession.ServerAddress + "/app/no-such-path"));
 
             Assert.Equal(HttpStatusCode.NotFound, error.HttpStatusCode);
+        }
+
+        [Fact]
+        public async Task AnAnswerWithNoDataGivesNoApplicationsAndTermsNotAccepted()
+        {
+            SearchJobsTests.Fake.Json = "{\"meta\":{\"status\":\"error\"}}";
+            var requests = DispatchProxy.Create<IRequestProvider, SearchJobsTests.Fake>();
+            var storage = DispatchProxy.Create<ISecureStorageService, SearchJobsTests.Fake>();
+
+            Assert.Empty(await new ApplicationService(requests, storage).GetApplications());
+            Assert.Equal(TermsAndConditionsAnswerEnum.NotAccepted, await new TermsAndConditionsService(requests, storage).IsTermsAndConditionsAnswered("3001"));
         }
     }
 }

@@ -22,14 +22,17 @@ namespace FenraRo.Tests
         /// <summary>A server for tests that call the app's services directly.</summary>
         public static string ServerAddress => shared.Value;
 
-        /// <summary>A new install: an empty HOME with a server of its own.</summary>
-        public static string NewHome()
+        /// <summary>A new install: an empty HOME with a server of its own, or the given address.</summary>
+        public static string NewHome(string server = null)
         {
             var home = Path.Combine(Path.GetTempPath(), "fenraro-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
-            serverOfHome[home] = StartServer();
+            serverOfHome[home] = server ?? StartServer();
             return home;
         }
+
+        /// <summary>The server of the install in home.</summary>
+        public static string ServerOf(string home) => serverOfHome[home];
 
         /// <summary>Starts the device on a new install and types the commands; returns all it printed.</summary>
         public static string Run(params string[] commands) => RunIn(NewHome(), commands);

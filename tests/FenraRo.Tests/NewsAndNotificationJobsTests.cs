@@ -33,7 +33,8 @@ namespace FenraRo.Tests
         [Fact]
         public void NewsTabListsTheFeedUnderTagsAndOpensANewsWithItsLinks()
         {
-            var s = Screens(DeviceSession.Run("tap Explorar", "tab 3", "select 4", "refresh", "select 7", "select 1"));
+            var s = Screens(DeviceSession.Run("tap Explorar", "tab 3", "select 4", "refresh", "select 7", "select 1",
+                "back", "select 1", "select 10", "select 1"));
 
             Assert.Contains("  1. Todas\n  2. Consejos\n  3. Mercado laboral\n  4. Tecnología", s[2]);
             Assert.Contains("Cinco claves para una entrevista por videollamada", s[2]);
@@ -50,6 +51,10 @@ namespace FenraRo.Tests
             Assert.Contains("<p>Consultá el informe completo o volvé al inicio.</p>", s[5]);
             Assert.Contains("Links:\n  1. informe completo\n", s[5]);
             Assert.Contains("BROWSER https://jobs.example/informes/tecnologia-2024.pdf", s[6]);
+            // A relative link opens nothing.
+            Assert.Contains("Links:\n  1. informe del sector\n", s[9]);
+            Assert.DoesNotContain("CRASH", s[10]);
+            Assert.DoesNotContain("BROWSER", s[10]);
         }
 
         [Fact]

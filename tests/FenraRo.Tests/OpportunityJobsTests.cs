@@ -6,6 +6,7 @@ using FenraRo.Models;
 using FenraRo.Services.Navigation;
 using FenraRo.ViewModels;
 using FenraRo.ViewModels.Base;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace FenraRo.Tests
@@ -134,6 +135,20 @@ namespace FenraRo.Tests
             Assert.Equal("Vender\nCobrar", new Ad { Functions = " Vender ", Responsibilities = ".Cobrar" }.Description);
             Assert.Equal("Vender", new Ad { Functions = "Vender", Responsibilities = "." }.Description);
             Assert.Equal("SIN DESCRIPCIÓN", new Ad { Functions = " ", Responsibilities = null }.Description);
+        }
+
+        [Fact]
+        public void OffersComeBackFromJsonWithTheirTextsAndADateLessOfferIsNotDaysOld()
+        {
+            var related = JsonConvert.DeserializeObject<RelatedAd>(JsonConvert.SerializeObject(
+                new RelatedAd { Functions = "Vender", Responsibilities = "Cobrar", ShowSalary = "1", ShowCompany = "0" }));
+            Assert.Equal("Vender\nCobrar", related.Description);
+            Assert.True(related.CanShowSalary);
+            Assert.False(related.CanShowCompany);
+
+            var offer = new SearchResult { Functions = "Vender", Description = "otra" };
+            Assert.Equal("Vender\n", offer.Description);
+            Assert.Equal(0, new SearchResult().DaysFromPublication);
         }
     }
 }

@@ -165,6 +165,9 @@ namespace FenraRo.Tests
             Fake.Json = "{\"meta\":{\"status\":\"error\"}}";
             Assert.Null(await service.GetCompaniesForLevel("gerente"));
             Assert.Equal("https://api.jobs.example/app/aviso/getCantidadAvisosByArea?token=tk&nivel=gerente", Fake.Url);
+            Assert.Null(await service.CustomSearch(new SearchFilter { New = true, Area = "it" }));
+            Assert.Equal("https://api.jobboard.example/app/buscadorAvisos?token=tk&query=caf%C3%A9%20%26%20t%C3%A9",
+                new QuerySearchParam("café & té").GetUrlToSearch("tk"));
         }
 
         /// <summary>The token store gives "tk"; the request provider records the URL and answers Json.</summary>

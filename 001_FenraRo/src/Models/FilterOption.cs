@@ -96,8 +96,10 @@ namespace FenraRo.Models
             // Identity rests on the slug alone, compared ordinally and case-sensitively; name,
             // count and selection are ignored, so two options with different text but the same
             // slug are equal.
-            return Slug.Equals(filterOptionObject.Slug);
+            return string.Equals(Slug, filterOptionObject.Slug);
         }
+
+        public override int GetHashCode() => Slug?.GetHashCode() ?? 0;
 
         protected void OnPropertyChanged(string propertyName)
         {

@@ -25,9 +25,9 @@ namespace FenraRo.Models
         public string Responsibilities { get; set; }
 
         /// <summary>
-        /// Always computed from Functions and Responsibilities.
+        /// Always computed from Functions and Responsibilities; a set value is not kept.
         /// </summary>
-        public string Description { get => GetDescription(); set => Description = value; }
+        public string Description { get => GetDescription(); set { } }
 
         [JsonProperty("slug")]
         public string Slug { get; set; }
@@ -82,9 +82,9 @@ namespace FenraRo.Models
 
         /// <summary>
         /// Throws when ShowSalary is null or not an integer; any nonzero number such as "2" counts
-        /// as true.
+        /// as true. Setting it stores "1" or "0" in ShowSalary.
         /// </summary>
-        public bool CanShowSalary { get => int.Parse(ShowSalary) != 0; set => CanShowSalary = value; }
+        public bool CanShowSalary { get => int.Parse(ShowSalary) != 0; set => ShowSalary = value ? "1" : "0"; }
 
         [JsonProperty("mostrarEmpresa")]
         public string ShowCompany { get; set; }
@@ -92,7 +92,7 @@ namespace FenraRo.Models
         /// <summary>
         /// Same parsing rule as CanShowSalary, applied to ShowCompany.
         /// </summary>
-        public bool CanShowCompany { get => int.Parse(ShowCompany) != 0; set => CanShowCompany = value; }
+        public bool CanShowCompany { get => int.Parse(ShowCompany) != 0; set => ShowCompany = value ? "1" : "0"; }
 
         [JsonProperty("empresaRs")]
         public string RecruiterCompany { get; set; }
@@ -156,9 +156,8 @@ namespace FenraRo.Models
 
                 if (!string.IsNullOrWhiteSpace(Functions) && !Functions.Trim().Equals("."))
                 {
-                    // The "\n" separator is added only when Functions does not start with "."; a
-                    // part that starts with "." loses the dot but gets no line break after it.
-                    structuredDescription = Functions.Trim()[0].Equals('.') ? Functions.Trim().Remove(0, 1) : Functions.Trim() + "\n";
+                    // A part that starts with "." loses the dot; the "\n" separator follows either way.
+                    structuredDescription = (Functions.Trim()[0].Equals('.') ? Functions.Trim().Remove(0, 1) : Functions.Trim()) + "\n";
                 }
 
                 if (!string.IsNullOrWhiteSpace(Responsibilities) && !Responsibilities.Trim().Equals("."))
@@ -182,8 +181,7 @@ namespace FenraRo.Models
         }
 
         /// <summary>
-        /// Two ads count as equal when their UrlId matches. GetHashCode is not overridden, so
-        /// hash-based collections will not use this equality.
+        /// Two ads count as equal when their UrlId matches; GetHashCode follows the same UrlId.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -197,6 +195,8 @@ namespace FenraRo.Models
 
             return this.UrlId == relatedAd.UrlId;
         }
+
+        public override int GetHashCode() => UrlId?.GetHashCode() ?? 0;
     }
 
 }

@@ -195,9 +195,8 @@ namespace FenraRo.Models
 
         public string GetUrlToSearch(string token)
         {
-            // Free-text search; SearchAttribute is inserted without encoding, and a null value
-            // gives an empty query.
-            return string.Format("https://api.jobboard.example/app/buscadorAvisos?token={0}&query={1}", token, SearchAttribute);
+            // Free-text search; SearchAttribute is URL-escaped, and a null value gives an empty query.
+            return string.Format("https://api.jobboard.example/app/buscadorAvisos?token={0}&query={1}", token, System.Uri.EscapeDataString(SearchAttribute ?? ""));
         }
     }
 }

@@ -110,10 +110,10 @@ namespace FenraRo.Models
             get => this.GetDescription();
             set
             {
-                // This compares against the computed description, not a stored field.
+                // The description is computed, so a set value is not kept; a differing one only
+                // raises the change.
                 if (string.Equals(Description, value, StringComparison.Ordinal))
                     return;
-                Description = value;
                 this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(Description)));
             }
         }
@@ -377,7 +377,7 @@ namespace FenraRo.Models
                             return "Sin especificar";
                         return "$ " + num1.ToString();
                     }
-                    if (num1 == 0)
+                    if (num1 == 0 || num1 == 1)
                         return "$ " + num2.ToString();
                     // The range is built from the raw strings, not the parsed numbers, so the text
                     // appears exactly as received.
@@ -393,7 +393,7 @@ namespace FenraRo.Models
 
         /// <summary>
         /// Each part is trimmed, and a part that is just "." is skipped. A leading dot is removed
-        /// and no newline is added after it. Functions "Diseñar" with Responsibilities "Liderar"
+        /// and a newline still follows Functions. Functions "Diseñar" with Responsibilities "Liderar"
         /// gives "Diseñar\nLiderar". If both parts are empty, the result is "SIN DESCRIPCIÓN".
         /// </summary>
         private string GetDescription()
@@ -402,7 +402,7 @@ namespace FenraRo.Models
             {
                 string str = "";
                 if (!string.IsNullOrWhiteSpace(this.Functions) && !this.Functions.Trim().Equals("."))
-                    str = !this.Functions.Trim()[0].Equals('.') ? this.Functions.Trim() + "\n" : this.Functions.Trim().Remove(0, 1);
+                    str = (!this.Functions.Trim()[0].Equals('.') ? this.Functions.Trim() : this.Functions.Trim().Remove(0, 1)) + "\n";
                 if (!string.IsNullOrWhiteSpace(this.Responsibilities) && !this.Responsibilities.Trim().Equals("."))
                     str += !this.Responsibilities.Trim()[0].Equals('.') ? this.Responsibilities.Trim() : this.Responsibilities.Trim().Remove(0, 1);
                 if (str.Equals(""))
@@ -421,7 +421,7 @@ namespace FenraRo.Models
             {
                 // True while the offer is less than three days old. A publication 2.9 days ago
                 // gives true, and one 3.1 days ago gives false.
-                return !this.PublicationDate.Equals((object)"") && (DateTime.Now - this.PublicationDate).TotalDays < 3.0;
+                return !this.PublicationDate.Equals(default(DateTime)) && (DateTime.Now - this.PublicationDate).TotalDays < 3.0;
             }
         }
 
@@ -431,7 +431,7 @@ namespace FenraRo.Models
             {
                 // Partial days round up. A publication 1.2 days ago gives 2, and one 0.5 days ago
                 // gives 1.
-                return !this.PublicationDate.Equals((object)"") ? (int)Math.Ceiling((DateTime.Now - this.PublicationDate).TotalDays) : 0;
+                return !this.PublicationDate.Equals(default(DateTime)) ? (int)Math.Ceiling((DateTime.Now - this.PublicationDate).TotalDays) : 0;
             }
         }
 
@@ -444,8 +444,8 @@ namespace FenraRo.Models
         }
 
         /// <summary>
-        /// Identity depends only on UrlId, so list lookups treat two offers with the same UrlId as
-        /// the same offer.
+        /// Identity depends only on UrlId, so list and hash lookups treat two offers with the same
+        /// UrlId as the same offer.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -456,6 +456,8 @@ namespace FenraRo.Models
                 return false;
             return this.UrlId == searchResult.UrlId;
         }
+
+        public override int GetHashCode() => UrlId?.GetHashCode() ?? 0;
 
         protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)
         {

@@ -24,12 +24,7 @@ namespace FenraRo.Models
         [JsonProperty("rol")] 
         public string Role { get; set; }
 
-        /// <summary>
-        /// Because of JsonIgnore this is never read from or written to JSON, and it stays null
-        /// unless code sets it.
-        /// </summary>
         [JsonProperty("activo")]
-        [JsonIgnore]
         public string Activo { get; set; }
 
         [JsonProperty("token_activacion")]

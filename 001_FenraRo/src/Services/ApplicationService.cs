@@ -35,7 +35,7 @@ namespace FenraRo.Services
 
                 var url = string.Format("https://api.jobs.example/app/listarPostulaciones?token={0}&idPostulante={1}", token, postulantId);
                 var result = await requestProvider.GetAsync<ApiResponse<ListResponse<JobApplication>>>(url, ApiUserKey, null, "user_key");
-                var responseSearch = result?.ObjectResponse?.ObjectList;
+                var responseSearch = result?.ObjectResponse?.ObjectList ?? new List<JobApplication>();
 
                 // Fills the display-only elapsed-time text on each application before it is
                 // returned.

@@ -27,19 +27,32 @@ namespace FenraRo.ViewModels
         public ICommand SignUpCommand => new Command(() => NavigationService.NavigateToAsync<SignUpViewModel>(null, false));
         public ICommand ExploreCommand => new Command(async () =>
         {
-            IsBusy = true;
-            // Exploring fetches a token and stores it before navigating, so the tabbed pages start
-            // with an access token.
-            var token = await authenticationService.GetToken();
-            await secureStorageService.UpdateAccessToken(token);
+            try
+            {
+                IsBusy = true;
+                // Exploring fetches a token and stores it before navigating, so the tabbed pages
+                // start with an access token.
+                var token = await authenticationService.GetToken();
+                await secureStorageService.UpdateAccessToken(token);
 
-            await NavigationService.NavigateToAsync<MenuTabbedViewModel>(false, false);
-            // Clears the back stack after reaching the tabs, so Back cannot return to this screen.
-            await NavigationService.RemoveBackStackAsync();
-
-            // Reached only when every step succeeds; an exception leaves IsBusy true and these
-            // commands disabled.
-            IsBusy = false;
+                await NavigationService.NavigateToAsync<MenuTabbedViewModel>(false, false);
+                // Clears the back stack after reaching the tabs, so Back cannot return to this
+                // screen.
+                await NavigationService.RemoveBackStackAsync();
+            }
+            catch (NotConnectedException)
+            {
+                await DialogService.ShowAlertAsync("Comprueba tu conexión a la red y vuelva a intentarlo", "Sin conexión", "Entendido");
+            }
+            catch (Exception exception)
+            {
+                await ShowGenericError(exception);
+            }
+            finally
+            {
+                // Reached on every path, so a failure leaves these commands enabled.
+                IsBusy = false;
+            }
         }, () => IsNotBusy);
 
         public HomeViewModel(IAuthenticationService authenticationService,

@@ -229,8 +229,8 @@ namespace FenraRo.ViewModels
             // Save profile in db
             await DataBase.Instance.SavePostulantAsync(postulant);
 
-            // A failed lookup returns null, and that sends the user to onboarding with a fresh
-            // notification user, just as for a user who has never registered.
+            // A user the API does not know gives null, and that sends the user to onboarding with
+            // a fresh notification user; a failed lookup throws and ends in the error alert.
             NotificationUser notificationUser = await GetNotificationUser(userId);
 
             var applications = await applicationService.GetApplications();
@@ -276,8 +276,7 @@ namespace FenraRo.ViewModels
         }
 
         /// <summary>
-        /// Swallows every exception, so a network failure cannot be told apart from a user who does
-        /// not exist.
+        /// A failure is passed on, so it is not taken for a user who does not exist.
         /// </summary>
         private async Task<NotificationUser> GetNotificationUser(string userId)
         {
@@ -287,7 +286,7 @@ namespace FenraRo.ViewModels
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 
@@ -298,12 +297,10 @@ namespace FenraRo.ViewModels
         private async Task GoToMenuTabbed(string userId, string appId, NotificationUser user, List<Subscription> subscriptions, List<Frequency> frequencies)
         {
             var tags = new Dictionary<string, string>();
-            // Dictionary.Add throws on a duplicate key, so more than one frequency, or a
-            // subscription with the Id "Frequency", throws ArgumentException here.
-            frequencies.ForEach((f) => tags.Add("Frequency", f.Id.ToString()));
-            // Each subscription uses its Id as both key and value, so two subscriptions with the
-            // same Id also throw.
-            subscriptions.ForEach((s) => tags.Add(s.Id, s.Id));
+            // One "Frequency" tag: with more than one frequency, the last one is kept.
+            frequencies.ForEach((f) => tags["Frequency"] = f.Id.ToString());
+            // Each subscription uses its Id as both key and value; a repeated Id is kept once.
+            subscriptions.ForEach((s) => tags[s.Id] = s.Id);
             notificationService.RegisterOneSignalTags(tags);
 
             if (!IsDeviceRegistered(user, Settings.OneSignalAppInDeviceId))

@@ -318,7 +318,9 @@ namespace FenraRo.ViewModels
 
         private async Task ShareLink()
         {
-            await AdService.ShareAdvertisement(Ad.Title, Ad.UrlId);
+            // Nothing to share while the ad is loading or after it failed to load.
+            if (Ad != null)
+                await AdService.ShareAdvertisement(Ad.Title, Ad.UrlId);
         }
         #endregion methods
 

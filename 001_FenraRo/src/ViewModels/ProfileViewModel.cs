@@ -107,7 +107,7 @@ namespace FenraRo.ViewModels
         public async Task Logout()
         {
             // The session settings are cleared before the database switch, push tag removal and
-            // navigation. If any step throws, the later steps are skipped and nothing is reported.
+            // navigation. If any step throws, the later steps are skipped and the error is shown.
             try
             {
                 Settings.IsLoggedIn = false;
@@ -123,8 +123,9 @@ namespace FenraRo.ViewModels
                 // cannot return to this profile.
                 await NavigationService.RemoveBackStackAsync();
             }
-            catch (Exception) 
+            catch (Exception exception)
             {
+                await ShowGenericError(exception);
             }
         }
     }

@@ -270,13 +270,13 @@ namespace FenraRo.ViewModels
                     await DataBase.Instance.SaveSearchItemAsync(saveItem);
                 }
 
-                // Any exception from saving or navigating is swallowed, so a failed search leaves
-                // the user on this screen with no message.
+                // An exception from saving or navigating leaves the user on this screen with the
+                // error alert.
                 await NavigationService.NavigateToAsync<SearchResultViewModel>(saveItem, true);
             }
-            catch (Exception)
+            catch (Exception exception)
             {
-
+                await ShowGenericError(exception);
             }
         }
 

@@ -24,13 +24,15 @@ namespace FenraRo.Views
         private static void OnBindableGroupsChanged(BindableObject bindable, object oldValue, object newValue)
         {
             if (newValue is INotifyCollectionChanged observable)
-                observable.CollectionChanged += (sender, e) => ReloadTabs(bindable);
+                observable.CollectionChanged += ((BindableTabView)bindable).OnBindableGroupsCollectionChanged;
 
             if (oldValue is INotifyCollectionChanged oldObservable)
-                oldObservable.CollectionChanged -= (sender, e) => ReloadTabs(bindable);
+                oldObservable.CollectionChanged -= ((BindableTabView)bindable).OnBindableGroupsCollectionChanged;
             
             ReloadTabs(bindable);
         }
+
+        private void OnBindableGroupsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => ReloadTabs(this);
 
         private static void ReloadTabs(BindableObject bindable)
         {
@@ -90,6 +92,8 @@ namespace FenraRo.Views
         #region TabBar Configs
         public Color SelectedTabColor { get; set; } = Color.FromHex("001889");
         public Color UnselectedTabColor { get; set; } = Color.FromHex("A6A6A6");
+        /// <summary>The colours' dictionary that the last appearance merged, replaced by the next.</summary>
+        private ResourceDictionary tabColorsDictionary;
         
         private static void ConfigTabView(BindableTabView view)
         {
@@ -102,16 +106,17 @@ namespace FenraRo.Views
 
                 if (mainTabView.UnselectedTabColor != null)
                     resourceDictionaryBuilder.Add(AnimatedTabbedPage.UnselectedTabColor, mainTabView.UnselectedTabColor);
-                int index = ((IList<ResourceDictionary>)Application.Current.Resources.MergedDictionaries).IndexOf(resourceDictionaryBuilder);
-                if (index <= 0)
+                int index = ((IList<ResourceDictionary>)Application.Current.Resources.MergedDictionaries).IndexOf(mainTabView.tabColorsDictionary);
+                if (index < 0)
                 {
                     Application.Current.Resources.MergedDictionaries.Add(resourceDictionaryBuilder);
                 }
                 else
                 {
-                    Application.Current.Resources.MergedDictionaries.Remove(resourceDictionaryBuilder);
+                    Application.Current.Resources.MergedDictionaries.Remove(mainTabView.tabColorsDictionary);
                     ((IList<ResourceDictionary>)Application.Current.Resources.MergedDictionaries).Insert(index, resourceDictionaryBuilder);
                 }
+                mainTabView.tabColorsDictionary = resourceDictionaryBuilder;
             }
         }
         #endregion

@@ -226,7 +226,7 @@ namespace FenraRo.Views
             };
             Grid.SetColumn(label, column);
             // Tabs stay disabled during a load, so a second filter request cannot start mid-fetch.
-            label.SetBinding(IsEnabledProperty, "IsNotBusy");
+            label.SetBinding(IsEnabledProperty, new Binding("BindingContext.IsNotBusy", source: this));
 
             var tap = new TapGestureRecognizer { CommandParameter = tabParameter };
             // Binds through the page rather than the label's context, so tab taps reach the page

@@ -45,26 +45,26 @@ namespace FenraRo.Android.Services
                 Description = p0.Payload.Body,
                 Type = GetNotificationType(p0)
             };
-            // Only NewAdAvailable, SearchFilter and Campaign read extra keys. Other types are saved with only
-            // title, description and type.
+            // Only NewAdAvailable, SearchFilter and Campaign read extra keys; a missing key gives "".
+            // Other types are saved with only title, description and type.
             switch (notification.Type)
             {
                 case NotificationType.NewAdAvailable:
-                    var adId = p0.Payload.AdditionalData.GetString("AdId")?.ToString();
-                    var companyName = p0.Payload.AdditionalData.GetString("CompanyName")?.ToString();
+                    var adId = p0.Payload.AdditionalData.OptString("AdId")?.ToString();
+                    var companyName = p0.Payload.AdditionalData.OptString("CompanyName")?.ToString();
                     notification.AdId = adId;
                     notification.CompanyName = companyName;
                     break;
                 case NotificationType.SearchFilter:
-                    var dates = p0.Payload.AdditionalData.GetString("Dates")?.ToString();
-                    var areas = p0.Payload.AdditionalData.GetString("Areas")?.ToString();
-                    var availableJobs = p0.Payload.AdditionalData.GetString("AvailableJobs")?.ToString();
+                    var dates = p0.Payload.AdditionalData.OptString("Dates")?.ToString();
+                    var areas = p0.Payload.AdditionalData.OptString("Areas")?.ToString();
+                    var availableJobs = p0.Payload.AdditionalData.OptString("AvailableJobs")?.ToString();
                     notification.Areas = areas;
                     notification.Dates = dates;
                     notification.AvailableJobs = availableJobs;
                     break;
                 case NotificationType.Campaign:
-                    var url = p0.Payload.AdditionalData.GetString("Url")?.ToString();
+                    var url = p0.Payload.AdditionalData.OptString("Url")?.ToString();
                     notification.Url = url;
                     break;
             }

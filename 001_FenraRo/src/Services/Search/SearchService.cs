@@ -109,6 +109,8 @@ namespace FenraRo.Services.Search
 
            
             Models.Search searchResponse = await GetResults<Models.Search>(url, page);
+            if (searchResponse == null)
+                return null;
 
             // The New filter runs on the client over the returned page, and AdAmount is recounted
             // to that page's size. With one new ad among 10 results, AdAmount becomes "1".

@@ -22,7 +22,7 @@ namespace FenraRo.Services.TermsAndConditionsService
 
         /// <summary>
         /// The server's data-transfer value is cast straight to the enum, so its numbers must match
-        /// the enum members.
+        /// the enum members. A failed answer or one with no value reads as 0, NotAccepted.
         /// </summary>
         public async Task<TermsAndConditionsAnswerEnum> IsTermsAndConditionsAnswered(string postulantId)
         {
@@ -32,7 +32,7 @@ namespace FenraRo.Services.TermsAndConditionsService
             var response = result?.ObjectResponse;
             var answer = response?.Results?.TransferenciaDatos;
 
-            return (TermsAndConditionsAnswerEnum)answer.Value;
+            return (TermsAndConditionsAnswerEnum)answer.GetValueOrDefault();
         }
 
         public async Task UpdateTermsAndConditions(string postulantId, bool accepted)

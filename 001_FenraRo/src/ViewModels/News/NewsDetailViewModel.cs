@@ -150,11 +150,10 @@ namespace FenraRo.ViewModels.News
 
         public async Task SelectCommand(LinkItem item)
         {
-            if (item != null)
+            // A relative or malformed Url opens nothing.
+            if (item != null && Uri.TryCreate(item.Url, UriKind.Absolute, out Uri uri))
             {
-                // new Uri throws on a malformed or relative Url. That exception is not caught
-                // here.
-                await Browser.OpenAsync(new Uri(item.Url));
+                await Browser.OpenAsync(uri);
             }
         }
 

@@ -169,6 +169,7 @@ namespace FenraRo.ViewModels.Notifications
             }
             catch(Exception exception)
             {
+                await ShowGenericError(exception);
             }
             finally
             {

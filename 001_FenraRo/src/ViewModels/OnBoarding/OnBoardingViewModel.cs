@@ -304,7 +304,7 @@ namespace FenraRo.ViewModels.OnBoarding
         private async Task SetNotificationUser(object navigationData)
         {
             // A user passed in through navigation is preferred; otherwise the user is fetched with
-            // the stored app user id.
+            // the stored app user id, and one the API does not know is registered as new.
             if (navigationData != null && navigationData is NotificationUser)
             {
                 this.NotificationUser = navigationData as NotificationUser;
@@ -312,7 +312,7 @@ namespace FenraRo.ViewModels.OnBoarding
             else
             {
                 var appleId = await secureStorageService.GetAppUserId();
-                this.NotificationUser = await notificationService.GetNotificationUser(appleId);
+                this.NotificationUser = await notificationService.GetNotificationUser(appleId) ?? new NotificationUser { AppUserId = appleId };
             }
         }
 
@@ -338,9 +338,8 @@ namespace FenraRo.ViewModels.OnBoarding
 
                 if (ThereIsFrequencyRegistered(NotificationUser))
                 {
-                    // SingleOrDefault throws if the user has more than one saved frequency, and
-                    // only one is expected.
-                    var selectedFrequency = this.NotificationUser.Frequencies.SingleOrDefault();
+                    // Only one frequency is expected; with more saved, the first one is shown.
+                    var selectedFrequency = this.NotificationUser.Frequencies.FirstOrDefault();
                     if (selectedFrequency != null)
                     {
                         var allSelectedFrequency = this.AllFrequencies.SingleOrDefault(f => f.Id == selectedFrequency.Id);

@@ -152,7 +152,7 @@ namespace FenraRo.Views.Navigation
                 null,
                 (bindable, oldvalue, newvalue) => 
                 {
-                    (bindable as CustomNavigationBarView).titleLabel.Text = newvalue as string;
+                    (bindable as CustomNavigationBarView).resultCountLabel.Text = newvalue as string;
                 });
 
         /// <summary>
