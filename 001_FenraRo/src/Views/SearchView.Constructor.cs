@@ -6,7 +6,7 @@ namespace FenraRo.Views
     {
         public SearchView()
         {
-            // Builds the page (SearchView.2); x:Name searchView references resolve only after this.
+            // Builds the page (SearchView.Layout.cs); x:Name searchView references resolve only after this.
             InitializeComponent();
         }
     }
