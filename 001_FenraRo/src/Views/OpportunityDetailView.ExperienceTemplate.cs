@@ -5,7 +5,7 @@ namespace FenraRo.Views
 {
     public partial class OpportunityDetailView : ContentPage
     {
-        private DataTemplate CreateOpportunitySummaryTemplate()
+        private DataTemplate CreateExperienceTemplate()
         {
             // The factory runs once per row, so each item gets its own fresh layout and labels.
             return new DataTemplate(() =>

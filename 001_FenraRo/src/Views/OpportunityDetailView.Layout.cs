@@ -335,7 +335,7 @@ namespace FenraRo.Views
             var experiencesLayout = new StackLayout();
             experiencesLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Ad.Experiences");
             experiencesLayout.SetBinding(VisualElement.IsVisibleProperty, "Ad.ShowExperience");
-            BindableLayout.SetItemTemplate(experiencesLayout, CreateOpportunitySummaryTemplate());
+            BindableLayout.SetItemTemplate(experiencesLayout, CreateExperienceTemplate());
             requirementsContent.Children.Add(experiencesLayout);
 
             var languagesLabel = new Label
@@ -365,7 +365,7 @@ namespace FenraRo.Views
             var programsLayout = new StackLayout();
             programsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "Ad.Programs");
             programsLayout.SetBinding(VisualElement.IsVisibleProperty, "Ad.ShowPrograms");
-            BindableLayout.SetItemTemplate(programsLayout, CreateItemTemplate());
+            BindableLayout.SetItemTemplate(programsLayout, CreateProgramTemplate());
             requirementsContent.Children.Add(programsLayout);
 
             requirementsLayout.Children.Add(requirementsContent);

@@ -11,7 +11,7 @@ namespace FenraRo.Views
         /// Builds one horizontal row per item: a small marker glyph, then the bound Name, then the
         /// bound Level. Each row gets new labels, so template instances share no views.
         /// </summary>
-        private DataTemplate CreateItemTemplate()
+        private DataTemplate CreateProgramTemplate()
         {
             return new DataTemplate(() =>
             {
