@@ -62,7 +62,7 @@ namespace Android.Gms.Ads
         {
         }
 
-        public virtual void OnAdFailedToLoad(int p0)
+        public virtual void OnAdFailedToLoad(int errorCode)
         {
         }
     }

@@ -15,7 +15,7 @@ namespace Com.OneSignal.Android
             return OnNotificationProcessing(result);
         }
 
-        protected abstract bool OnNotificationProcessing(OSNotificationReceivedResult p0);
+        protected abstract bool OnNotificationProcessing(OSNotificationReceivedResult receivedResult);
 
         protected abstract void OnHandleIntent(Intent intent);
     }

@@ -369,16 +369,16 @@ namespace FenraRo.Models
             {
                 if (this.MinSalary != null && this.MaxSalary != null)
                 {
-                    int num1 = int.Parse(this.MinSalary);
-                    int num2 = int.Parse(this.MaxSalary);
-                    if (num2 == 0 || num2 == 1)
+                    int intMinSalary = int.Parse(this.MinSalary);
+                    int intMaxSalary = int.Parse(this.MaxSalary);
+                    if (intMaxSalary == 0 || intMaxSalary == 1)
                     {
-                        if (num1 == 0 || num1 == 1)
+                        if (intMinSalary == 0 || intMinSalary == 1)
                             return "Sin especificar";
-                        return "$ " + num1.ToString();
+                        return "$ " + intMinSalary.ToString();
                     }
-                    if (num1 == 0 || num1 == 1)
-                        return "$ " + num2.ToString();
+                    if (intMinSalary == 0 || intMinSalary == 1)
+                        return "$ " + intMaxSalary.ToString();
                     // The range is built from the raw strings, not the parsed numbers, so the text
                     // appears exactly as received.
                     return "$ " + this.MinSalary + " - $ " + this.MaxSalary;
@@ -400,14 +400,14 @@ namespace FenraRo.Models
         {
             try
             {
-                string str = "";
+                string structuredDescription = "";
                 if (!string.IsNullOrWhiteSpace(this.Functions) && !this.Functions.Trim().Equals("."))
-                    str = (!this.Functions.Trim()[0].Equals('.') ? this.Functions.Trim() : this.Functions.Trim().Remove(0, 1)) + "\n";
+                    structuredDescription = (!this.Functions.Trim()[0].Equals('.') ? this.Functions.Trim() : this.Functions.Trim().Remove(0, 1)) + "\n";
                 if (!string.IsNullOrWhiteSpace(this.Responsibilities) && !this.Responsibilities.Trim().Equals("."))
-                    str += !this.Responsibilities.Trim()[0].Equals('.') ? this.Responsibilities.Trim() : this.Responsibilities.Trim().Remove(0, 1);
-                if (str.Equals(""))
-                    str = "SIN DESCRIPCIÓN";
-                return str;
+                    structuredDescription += !this.Responsibilities.Trim()[0].Equals('.') ? this.Responsibilities.Trim() : this.Responsibilities.Trim().Remove(0, 1);
+                if (structuredDescription.Equals(""))
+                    structuredDescription = "SIN DESCRIPCIÓN";
+                return structuredDescription;
             }
             catch (Exception ex)
             {

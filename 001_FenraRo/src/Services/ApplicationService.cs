@@ -35,16 +35,16 @@ namespace FenraRo.Services
 
                 var url = string.Format("https://api.jobs.example/app/listarPostulaciones?token={0}&idPostulante={1}", token, postulantId);
                 var result = await requestProvider.GetAsync<ApiResponse<ListResponse<JobApplication>>>(url, ApiUserKey, null, "user_key");
-                var responseSearch = result?.ObjectResponse?.ObjectList ?? new List<JobApplication>();
+                var applications = result?.ObjectResponse?.ObjectList ?? new List<JobApplication>();
 
                 // Fills the display-only elapsed-time text on each application before it is
                 // returned.
-                foreach (var application in responseSearch)
+                foreach (var application in applications)
                 {
                     application.TimeSinceApplication = application.GetTimeSinceApplication();
                 }
 
-                return responseSearch;
+                return applications;
             }
             catch (NotConnectedException ex)
             {

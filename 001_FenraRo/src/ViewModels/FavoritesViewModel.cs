@@ -87,12 +87,12 @@ namespace FenraRo.ViewModels
             // has to match the sender exactly.
             MessagingCenter.Subscribe<FavouritesService>(this, "FAVOURITES_CHANGED", t =>
             {
-                GetApplications();
+                GetFavorites();
             });
 
             // The call is not awaited, so the constructor returns before the load ends and its
             // errors surface only as alerts.
-            GetApplications();
+            GetFavorites();
         }
         public async void OnSelectedResultChanged()
         {
@@ -122,7 +122,7 @@ namespace FenraRo.ViewModels
                 await DialogService.ShowAlertAsync($"Test mode: {e.Message}", "Error", "OK");
             }
         }
-        public async Task GetApplications()
+        public async Task GetFavorites()
         {
             try
             {

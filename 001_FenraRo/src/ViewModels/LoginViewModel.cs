@@ -349,14 +349,13 @@ namespace FenraRo.ViewModels
         }
 
         /// <summary>
-        /// Matches only on OneSignalUserId; the parameter named appId receives the OneSignal device
-        /// id. Entries with an empty id are never a match.
+        /// Matches only on OneSignalUserId. Entries with an empty id are never a match.
         /// </summary>
-        private bool IsDeviceRegistered(NotificationUser user, string appId)
+        private bool IsDeviceRegistered(NotificationUser user, string oneSignalUserId)
         {
             foreach (var device in user.Devices)
             {
-                if (!string.IsNullOrEmpty(device.OneSignalUserId) && device.OneSignalUserId.Equals(appId))
+                if (!string.IsNullOrEmpty(device.OneSignalUserId) && device.OneSignalUserId.Equals(oneSignalUserId))
                 {
                     return true;
                 }

@@ -11,11 +11,7 @@ namespace FenraRo.Views
     {
         #region BindableGroups
 
-        /// <summary>
-        /// Registered under the name "BindableGroups", not the field name, so XAML bindings must
-        /// target BindableGroups.
-        /// </summary>
-        public static readonly BindableProperty SelectedCommandProperty = BindableProperty.Create(nameof(BindableGroups), typeof(IEnumerable<string>), typeof(BindableTabView), propertyChanged: OnBindableGroupsChanged);
+        public static readonly BindableProperty BindableGroupsProperty = BindableProperty.Create(nameof(BindableGroups), typeof(IEnumerable<string>), typeof(BindableTabView), propertyChanged: OnBindableGroupsChanged);
 
         /// <summary>
         /// Listens to collection changes on an observable list so that adding or removing titles
@@ -60,11 +56,11 @@ namespace FenraRo.Views
         {
             set
             {
-                SetValue(SelectedCommandProperty, value);
+                SetValue(BindableGroupsProperty, value);
             }
             get
             {
-                return (IEnumerable<string>)GetValue(SelectedCommandProperty);
+                return (IEnumerable<string>)GetValue(BindableGroupsProperty);
             }
         }
         #endregion

@@ -87,9 +87,9 @@ namespace FenraRo.Android.Renderers
         {
             base.OnAdLoaded();
         }
-        public override void OnAdFailedToLoad(int p0)
+        public override void OnAdFailedToLoad(int errorCode)
         {
-            base.OnAdFailedToLoad(p0);
+            base.OnAdFailedToLoad(errorCode);
         }
     }
 }

@@ -29,11 +29,11 @@ namespace FenraRo.Android.Renderers
             if (e.OldElement == null)
             {
                 Control.Background = null;
-                var lp = new ViewGroup.MarginLayoutParams(Control.LayoutParameters);
+                var layoutParams = new ViewGroup.MarginLayoutParams(Control.LayoutParameters);
 
-                lp.SetMargins(0, 0, 0, 0);
-                LayoutParameters = lp;
-                Control.LayoutParameters = lp;
+                layoutParams.SetMargins(0, 0, 0, 0);
+                LayoutParameters = layoutParams;
+                Control.LayoutParameters = layoutParams;
                 Control.SetPadding(0, 0, 0, 0);
                 SetPadding(0, 0, 0, 0);
             }

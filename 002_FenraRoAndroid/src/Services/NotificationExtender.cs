@@ -33,7 +33,7 @@ namespace FenraRo.Android.Services
             else
                 return NotificationType.Unknown;
         }
-        protected override bool OnNotificationProcessing(OSNotificationReceivedResult p0)
+        protected override bool OnNotificationProcessing(OSNotificationReceivedResult receivedResult)
         {
             // This service registers and resolves its own dependencies before it can store
             // anything.
@@ -41,30 +41,30 @@ namespace FenraRo.Android.Services
             notificationService = ViewModelLocator.Resolve<INotificationService>();
             var notification = new Models.Notification.Notification()
             {
-                Title = p0.Payload.Title,
-                Description = p0.Payload.Body,
-                Type = GetNotificationType(p0)
+                Title = receivedResult.Payload.Title,
+                Description = receivedResult.Payload.Body,
+                Type = GetNotificationType(receivedResult)
             };
             // Only NewAdAvailable, SearchFilter and Campaign read extra keys; a missing key gives "".
             // Other types are saved with only title, description and type.
             switch (notification.Type)
             {
                 case NotificationType.NewAdAvailable:
-                    var adId = p0.Payload.AdditionalData.OptString("AdId")?.ToString();
-                    var companyName = p0.Payload.AdditionalData.OptString("CompanyName")?.ToString();
+                    var adId = receivedResult.Payload.AdditionalData.OptString("AdId")?.ToString();
+                    var companyName = receivedResult.Payload.AdditionalData.OptString("CompanyName")?.ToString();
                     notification.AdId = adId;
                     notification.CompanyName = companyName;
                     break;
                 case NotificationType.SearchFilter:
-                    var dates = p0.Payload.AdditionalData.OptString("Dates")?.ToString();
-                    var areas = p0.Payload.AdditionalData.OptString("Areas")?.ToString();
-                    var availableJobs = p0.Payload.AdditionalData.OptString("AvailableJobs")?.ToString();
+                    var dates = receivedResult.Payload.AdditionalData.OptString("Dates")?.ToString();
+                    var areas = receivedResult.Payload.AdditionalData.OptString("Areas")?.ToString();
+                    var availableJobs = receivedResult.Payload.AdditionalData.OptString("AvailableJobs")?.ToString();
                     notification.Areas = areas;
                     notification.Dates = dates;
                     notification.AvailableJobs = availableJobs;
                     break;
                 case NotificationType.Campaign:
-                    var url = p0.Payload.AdditionalData.OptString("Url")?.ToString();
+                    var url = receivedResult.Payload.AdditionalData.OptString("Url")?.ToString();
                     notification.Url = url;
                     break;
             }

@@ -311,8 +311,8 @@ namespace FenraRo.ViewModels.OnBoarding
             }
             else
             {
-                var appleId = await secureStorageService.GetAppUserId();
-                this.NotificationUser = await notificationService.GetNotificationUser(appleId) ?? new NotificationUser { AppUserId = appleId };
+                var appUserId = await secureStorageService.GetAppUserId();
+                this.NotificationUser = await notificationService.GetNotificationUser(appUserId) ?? new NotificationUser { AppUserId = appUserId };
             }
         }
 

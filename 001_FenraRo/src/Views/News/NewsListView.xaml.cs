@@ -33,8 +33,8 @@ namespace FenraRo.Views.News
             if (e?.PropertyName == "ItemsSource" && newsList != null && newsList.ItemsSource != null)
             {
                 // ItemsSource is a non-generic IEnumerable, so it is cast to get FirstOrDefault.
-                IEnumerable<object> oo = newsList.ItemsSource.Cast<object>();
-                object first = oo.FirstOrDefault();
+                IEnumerable<object> items = newsList.ItemsSource.Cast<object>();
+                object first = items.FirstOrDefault();
                 // An empty list has nothing to scroll to and is left alone.
                 if (first != null)
                     newsList.ScrollTo(first, ScrollToPosition.End, false);
