@@ -111,8 +111,6 @@ namespace FenraRo
         #region Methods
         private void OnHandleNotificationReceived(OSNotification notification)
         {
-            PushNotificationFilterDTO pushData;
-
             // Received notifications are stored here only on iOS; on other platforms this handler
             // does nothing.
             if (Device.RuntimePlatform == Device.iOS)
@@ -141,14 +139,8 @@ namespace FenraRo
                         var areas = notification.payload.additionalData["Areas"]?.ToString();
                         var avJobs = notification.payload.additionalData["AvailableJobs"]?.ToString();
 
-                        pushData = new PushNotificationFilterDTO
-                        {
-                            Dates = dates,
-                            Areas = areas
-                        };
-
-                        notificationData.Areas = pushData.Areas;
-                        notificationData.Dates = pushData.Dates;
+                        notificationData.Areas = areas;
+                        notificationData.Dates = dates;
                         notificationData.AvailableJobs = avJobs;
                         break;
                     case NotificationType.Campaign:

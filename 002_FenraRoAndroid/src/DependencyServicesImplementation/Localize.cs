@@ -25,11 +25,8 @@ namespace FenraRo.Android.DependencyServicesImplementation
         /// </summary>
         public CultureInfo GetCurrentCultureInfo()
         {
-            var androidLocale = "es";
-
-            var netLanguage = androidLocale;
             Locale locale = Locale.Default;
-            netLanguage = AndroidToDotnetLanguage(locale.ToString().Replace("_", "-")); // turns it into something like en-AU
+            var netLanguage = AndroidToDotnetLanguage(locale.ToString().Replace("_", "-")); // turns it into something like en-AU
 
             CultureInfo ci = null;
             try

@@ -50,21 +50,21 @@ namespace FenraRo.Android.Services
             switch (notification.Type)
             {
                 case NotificationType.NewAdAvailable:
-                    var adId = receivedResult.Payload.AdditionalData.OptString("AdId")?.ToString();
-                    var companyName = receivedResult.Payload.AdditionalData.OptString("CompanyName")?.ToString();
+                    var adId = receivedResult.Payload.AdditionalData.OptString("AdId");
+                    var companyName = receivedResult.Payload.AdditionalData.OptString("CompanyName");
                     notification.AdId = adId;
                     notification.CompanyName = companyName;
                     break;
                 case NotificationType.SearchFilter:
-                    var dates = receivedResult.Payload.AdditionalData.OptString("Dates")?.ToString();
-                    var areas = receivedResult.Payload.AdditionalData.OptString("Areas")?.ToString();
-                    var availableJobs = receivedResult.Payload.AdditionalData.OptString("AvailableJobs")?.ToString();
+                    var dates = receivedResult.Payload.AdditionalData.OptString("Dates");
+                    var areas = receivedResult.Payload.AdditionalData.OptString("Areas");
+                    var availableJobs = receivedResult.Payload.AdditionalData.OptString("AvailableJobs");
                     notification.Areas = areas;
                     notification.Dates = dates;
                     notification.AvailableJobs = availableJobs;
                     break;
                 case NotificationType.Campaign:
-                    var url = receivedResult.Payload.AdditionalData.OptString("Url")?.ToString();
+                    var url = receivedResult.Payload.AdditionalData.OptString("Url");
                     notification.Url = url;
                     break;
             }

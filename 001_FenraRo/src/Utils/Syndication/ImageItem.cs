@@ -23,7 +23,7 @@ namespace FenraRo.Utils.Syndication
 
         public string StringWidth { get; internal set; }
 
-        public double WidthRate => (double)FixedWidth / Width;
+        public double WidthRate => FixedWidth / Width;
 
         private double? ParseValue(string val)
         {
