@@ -16,7 +16,7 @@ using Xunit;
 
 namespace FenraRo.Tests
 {
-    /// <summary>Jobs 2-7: explore as a guest, log in, terms, onboarding, sign up, forgot password.</summary>
+    /// <summary>Explore as a guest, log in, terms, onboarding, sign up, forgot password.</summary>
     [Collection("device")]
     public class AccountJobsTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace FenraRo.Tests
 {
-    /// <summary>Jobs 12-14: the opportunity detail, the apply page and the favourites tab.</summary>
+    /// <summary>The opportunity detail, the apply page and the favourites tab.</summary>
     [Collection("device")]
     public class OpportunityJobsTests
     {

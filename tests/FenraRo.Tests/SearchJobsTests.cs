@@ -12,7 +12,7 @@ using Xunit;
 
 namespace FenraRo.Tests
 {
-    /// <summary>Jobs 8-11: the search tab, the results, filters and order, and results by company.</summary>
+    /// <summary>The search tab, the results, filters and order, and results by company.</summary>
     [Collection("device")]
     public class SearchJobsTests
     {
